@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class BtnMenuCarSelect : MonoBehaviour {
+
+	/// <summary>
+	/// This runs on an NGUI click. The scene name must match a scene in the build.
+	/// </summary>
+	void OnClick() {
+		Application.LoadLevel("carselect");
+	}
+	
+	
+}

@@ -503,7 +503,7 @@ public class AxisCarController : CarController
 		}
 		else
 		{
-			if ( drivetrain.gear > 0 )
+			if ( drivetrain.gear > 1 )
 			{
 				targetGear = drivetrain.gear;
 			}

@@ -15,6 +15,7 @@ public class Highway : MonoBehaviour {
 	public GameObject[] OpponentsExample;
 	public GameObject[] RacerCar;
 	public int max_vehicles = 30;
+	public GameObject[] VehicleExample;
 	private float wheel_min_condition = 1.0f;
 	private float susp_min_condition = 1.0f;
 	private float gearbox_condition = 1.0f;
@@ -281,9 +282,9 @@ public class Highway : MonoBehaviour {
             if (!RaceEndShowed)
             {
                 FinishRaceTime = Time.timeSinceLevelLoad;
-                // The orbit check is made twice. The first sets NeedSwitchView, and the second
-                // calls SwitchView immediately if the mode is still orbit.
-                if (ax.mode == AxisCarController.AxisCarView.CAMERA_ORBIT)
+                // The inside view check is made twice, so the finish camera sees the car. The first
+                // sets NeedSwitchView, and the second calls SwitchView at once if still inside.
+                if (ax.mode == AxisCarController.CameraMode.InsideCar)
                 {
                     ax.NeedSwitchView = true;
                 }
@@ -302,7 +303,7 @@ public class Highway : MonoBehaviour {
                 // Saves money before the finish tally changes it, so leaving mid-tally still keeps
                 // the race money.
                 ObscuredPrefs.SetInt("money", money);
-                if (ax.mode == AxisCarController.AxisCarView.CAMERA_ORBIT)
+                if (ax.mode == AxisCarController.CameraMode.InsideCar)
                 {
                     ax.SwitchView();
                 }
@@ -761,6 +762,18 @@ public class Highway : MonoBehaviour {
 
         UpdateCarIconsColors();
         ProcessMessageLabel();
+
+        // Tops the traffic up to max_vehicles, one vehicle a frame. Oncoming ones (dir 1, at the
+        // "ovp" points) face -z; the rest (dir -1, at the "vp" points) face +z.
+        if (VehicleExample != null && VehicleExample.Length > 0 && vehicles < max_vehicles)
+        {
+            SetNewVehiclePos();
+            Quaternion nvr = (dir == 1) ? Quaternion.LookRotation(Vector3.back) : Quaternion.identity;
+            GameObject nv = (GameObject)Instantiate(VehicleExample[UnityEngine.Random.Range(0, VehicleExample.Length)], new Vector3(nvx, nvy, nvz), nvr);
+            Vehicle veh = (Vehicle)nv.GetComponent(typeof(Vehicle));
+            veh.Init();
+            vehicles++;
+        }
 
         // Wreck counting and the HUD text refresh every 2 seconds rather than every frame.
         if ((Time.timeSinceLevelLoad - UpdateStatsLastTime) > 2f)

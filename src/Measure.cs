@@ -39,8 +39,8 @@ public class Measure : MonoBehaviour {
 	void FixedUpdate(){
 		if (inited) {
 			if (car.rigidbody.velocity.z > 0) {
-				if (Mathf.Abs (car.rigidbody.velocity.z) > result_maxspeed) {
-					result_maxspeed = car.rigidbody.velocity.z;
+				if (Mathf.Abs (car.rigidbody.velocity.z) * 3.6f > result_maxspeed) {
+					result_maxspeed = car.rigidbody.velocity.z * 3.6f;
 				}
 
 				if (!started) {
@@ -68,10 +68,6 @@ public class Measure : MonoBehaviour {
 			if(!score100kmh){
 				result_100kmh = Time.timeSinceLevelLoad - start_time;
 			}
-
-			// Overwrites the raw m/s maximum tracked above with the current speed in km/h, so the
-			// label shows current speed once timing starts.
-			result_maxspeed = Mathf.Abs (car.rigidbody.velocity.z) * 3.6f;
 		}
 	}
 

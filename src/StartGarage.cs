@@ -121,7 +121,7 @@ public int speed;
 
 /// <summary>
 /// Base stats per car index (0..14), filled by InitCarParams. ShowCarSpec scales them by engine
-/// level.
+/// level (mass by weight level).
 /// </summary>
 CarParams  [] carParams;
 
@@ -814,9 +814,9 @@ carParams[14].mass=1050; carParams[14].power=70; carParams[14].akpp = false; car
 }
 
 /// <summary>
-/// Shown stats scale with engine level by 1.1^level. Example: car 0 at level 2 gives 1.21, so mass
-/// is 1331 kg and power is 121. Dynamic is 1331/121 = 11 sec. Speed is 180/sqrt(100) * sqrt(121) =
-/// 198 km/h.
+/// Shown mass scales by 1.1^weight level and power by 1.1^engine level. Example: car 0 at weight
+/// level 2 and engine level 0 gives mass 1100*1.21 = 1331 kg and power 100. Dynamic is 1331/100 =
+/// 13.3 sec. Speed is 180/sqrt(100) * sqrt(100) = 180 km/h.
 /// </summary>
 void ShowCarSpec(){
 
@@ -826,7 +826,7 @@ if (lang == "RU"){ WEIGHT = "ВЕС: "; DYNAMIC="ДИНАМИКА: ";SPEED="СК
 WEIGHT = "WEIGHT: "; DYNAMIC="DYNAMIC: ";SPEED="SPEED: ";GEARBOX="GEARBOX: ";strKG="Kg"; strSEC="Sec";strKMH="Km/h";if (carParams[CarNumber].akpp==false){strMANUAL="Manual";}else{strMANUAL="Automatic";}
 }
 
-float Multiplier = Mathf.Pow(1.1f, CarEngineLevel);
+float Multiplier = Mathf.Pow(1.1f, CarWeightLevel);
 int _mass = Mathf.RoundToInt(carParams[CarNumber].mass*Multiplier);
 float _power_Multiplier = Mathf.Pow(1.1f, CarEngineLevel);
 float _power = carParams[CarNumber].power*_power_Multiplier;

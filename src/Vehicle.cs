@@ -66,11 +66,13 @@ public class Vehicle : MonoBehaviour {
 				// Removed once 100 behind the player or more than 600 ahead.
 				if (hw.car.transform.position.z - tr.position.z > 100) {
 						Destroy (gameObject);
+						hw.vehicles--;
 						Resources.UnloadUnusedAssets ();
 				}
 				
 				if(pcar_distance > 600){
 						Destroy (gameObject);
+						hw.vehicles--;
 						Resources.UnloadUnusedAssets ();
 				}
 				// Clamps the car back to ground level if it sinks below -0.1.

@@ -39,8 +39,8 @@ public class Measure : MonoBehaviour {
 	void FixedUpdate(){
 		if (inited) {
 			if (car.rigidbody.velocity.z > 0) {
-				if (Mathf.Abs (car.rigidbody.velocity.z) * 3.6f > result_maxspeed) {
-					result_maxspeed = car.rigidbody.velocity.z * 3.6f;
+				if (Mathf.Abs (car.rigidbody.velocity.z) > result_maxspeed) {
+					result_maxspeed = car.rigidbody.velocity.z;
 				}
 
 				if (!started) {
@@ -68,6 +68,10 @@ public class Measure : MonoBehaviour {
 			if(!score100kmh){
 				result_100kmh = Time.timeSinceLevelLoad - start_time;
 			}
+
+			// Once timing starts the maximum is kept in km/h, so the label holds the top speed
+			// after the car slows.
+			result_maxspeed = Mathf.Max (result_maxspeed, Mathf.Abs (car.rigidbody.velocity.z) * 3.6f);
 		}
 	}
 

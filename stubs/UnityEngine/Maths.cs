@@ -893,43 +893,36 @@ namespace UnityEngine
 		public Color Evaluate(float time)
 		{
 			Color c = Color.white;
-			int n = cKeys.Length;
-			if (n > 0)
+			float t;
+			if (cKeys.Length > 0)
 			{
-				if (time <= cKeys[0].time)
-					c = cKeys[0].color;
-				else if (time >= cKeys[n - 1].time)
-					c = cKeys[n - 1].color;
-				else
-					for (int i = 1; i < n; i++)
-						if (time <= cKeys[i].time)
-						{
-							float span = cKeys[i].time - cKeys[i - 1].time;
-							float t = span > 0f ? (time - cKeys[i - 1].time) / span : 1f;
-							c = Color.Lerp(cKeys[i - 1].color, cKeys[i].color, t);
-							break;
-						}
+				int i = Key(Array.ConvertAll(cKeys, k => k.time), time, out t);
+				c = Color.Lerp(cKeys[Math.Max(i - 1, 0)].color, cKeys[i].color, t);
 			}
-			float alpha = 1f;
-			n = aKeys.Length;
-			if (n > 0)
+			if (aKeys.Length > 0)
 			{
-				if (time <= aKeys[0].time)
-					alpha = aKeys[0].alpha;
-				else if (time >= aKeys[n - 1].time)
-					alpha = aKeys[n - 1].alpha;
-				else
-					for (int i = 1; i < n; i++)
-						if (time <= aKeys[i].time)
-						{
-							float span = aKeys[i].time - aKeys[i - 1].time;
-							float t = span > 0f ? (time - aKeys[i - 1].time) / span : 1f;
-							alpha = Mathf.Lerp(aKeys[i - 1].alpha, aKeys[i].alpha, t);
-							break;
-						}
+				int i = Key(Array.ConvertAll(aKeys, k => k.time), time, out t);
+				c.a = Mathf.Lerp(aKeys[Math.Max(i - 1, 0)].alpha, aKeys[i].alpha, t);
 			}
-			c.a = alpha;
+			else c.a = 1f;
 			return c;
+		}
+
+		// The first key at or after time (the last one past the end), and how far time lies
+		// from the key before it; 1 at the ends.
+		static int Key(float[] times, float time, out float t)
+		{
+			t = 1f;
+			for (int i = 0; i < times.Length; i++)
+			{
+				if (time <= times[i])
+				{
+					float span = i > 0 ? times[i] - times[i - 1] : 0f;
+					if (span > 0f) t = (time - times[i - 1]) / span;
+					return i;
+				}
+			}
+			return times.Length - 1;
 		}
 	}
 

@@ -257,7 +257,7 @@ public static class Scenes
 	// Road0: five Navs along z; Nav0 holds the lanes, which the road copies onto the others.
 	static void Road()
 	{
-		GameObject road = Obj("Road0", null, 10, 0, 0);
+		GameObject road = Obj("Road0", null, 30, 0, 0);
 		for (int i = 0; i < 5; i++)
 		{
 			GameObject nav = Obj("Nav" + i, road.transform, 0, 0, i * 100);

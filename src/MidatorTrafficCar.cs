@@ -126,7 +126,7 @@ public class MidatorTrafficCar : MonoBehaviour {
 				curAngle=AngleDir(transform.forward,road.ENavs[nextNav].lanes[lane].position-transform.position,Vector3.up);
 				RotateTo(ruleK*curAngle/200);
 				// Sharper turns give a smaller throttle; 1/(|angle|+1) stays in (0,1].
-				if(ecc.controlAhead<1)ecc.controlAhead=LimitAbs1(1/(Mathf.Abs(curAngle)+1));
+				if(ecc.controlAhead>0)ecc.controlAhead=LimitAbs1(1/(Mathf.Abs(curAngle)+1));
 			}
 		}
 	}

@@ -230,6 +230,8 @@ public static class Scenes
 		h.TachoGauge = Sprite("TachoGauge", game.transform);
 		h.LabelMessage = Label("LabelMessage", ui);
 		h.LabelMiniMessage = Label("LabelMiniMessage", ui);
+		h.LabelMessage.gameObject.SetActive(false);
+		h.LabelMiniMessage.gameObject.SetActive(false);
 		GameObject finish = Obj("FinishPanel", ui);
 		Sound("CounterSound", finish.transform);
 		Sound("BuyStarSound", finish.transform);
@@ -420,37 +422,43 @@ public static class Scenes
 		return Engine.MakeAsset(car);
 	}
 
+	// A traffic body: model, rigidbody, a box that the others' rays see, a headlight.
+	static GameObject Traffic(string name, out Transform light)
+	{
+		GameObject car = Obj(name, null);
+		Model(car, Box(1, 0.7f, 2.2f), name);
+		Add<Rigidbody>(car).mass = 1200;
+		Add<BoxCollider>(car).size = new Vector3(2, 3, 4.5f);
+		light = Obj("Headlight", car.transform, 0, 0.5f, 2.2f).transform;
+		return car;
+	}
+
 	// A road traffic car: follows the lanes from Nav to Nav.
 	static GameObject TrafficCar()
 	{
-		GameObject car = Obj("TrafficCar", null);
-		Model(car, Box(1, 0.7f, 2.2f), "Traffic");
-		Add<Rigidbody>(car).mass = 1200;
-		Add<BoxCollider>(car).size = new Vector3(2, 3, 4.5f);
+		Transform light;
+		GameObject car = Traffic("TrafficCar", out light);
 		Add<MidatorCarPhysic>(car);
 		Add<MidatorCarDamage>(car).CarPrice = 10000;
 		MidatorTrafficCar tc = Add<MidatorTrafficCar>(car);
 		tc.min_speed_kmh = 40;
 		tc.max_speed_kmh = 60;
 		tc.UseLayerMask = Physics.DefaultRaycastLayers;
-		MidatorCarEffects fx = Add<MidatorCarEffects>(car);
-		fx.lights = new Transform[] { Obj("Headlight", car.transform, 0, 0.5f, 2.2f).transform };
+		Add<MidatorCarEffects>(car).lights = new Transform[] { light };
 		return Engine.MakeAsset(car);
 	}
 
 	// A highway vehicle: drives straight at a random speed, brakes for what is ahead.
 	static GameObject Vehicle()
 	{
-		GameObject car = Obj("Vehicle", null);
-		Model(car, Box(1, 0.7f, 2.2f), "Vehicle");
-		Add<Rigidbody>(car).mass = 1200;
-		Add<BoxCollider>(car).size = new Vector3(2, 3, 4.5f);
+		Transform light;
+		GameObject car = Traffic("Vehicle", out light);
 		Add<AudioSource>(car);
 		Vehicle v = Add<Vehicle>(car);
 		v.signal = true;
 		v.min_speed = 50;
 		v.max_speed = 90;
-		v.lights = new Transform[] { Obj("Headlight", car.transform, 0, 0.5f, 2.2f).transform };
+		v.lights = new Transform[] { light };
 		v.wheels = new Transform[4];
 		for (int i = 0; i < 4; i++)
 		{

@@ -80,8 +80,7 @@ public class TrafficTests
 	{
 		Race(true);
 		GameObject car = GameObject.Find("TrafficCar(Clone)");
-		// Fails today: MidatorTrafficCar.Rule overwrites CheckObtacle's brake (controlAhead -1)
-		// with a throttle of 1/(|angle|+1) every step, so the car drives through at full speed.
+		// The first car drives the back lane toward -z; a wall 30 ahead stops it short.
 		Wall(car.transform.position + new Vector3(0, 0, -30));
 		Engine.Step(300);
 		Assert.InRange(car.rigidbody.velocity.magnitude, 0, 2);

@@ -13,7 +13,6 @@ public class MidatorAnimatedSprite : MonoBehaviour {
 
 	bool playing;
 	float elapsed;
-	int frame;
 	Material mat;
 
 	/// <summary>
@@ -22,7 +21,6 @@ public class MidatorAnimatedSprite : MonoBehaviour {
 	public void StartAnimation() {
 		mat = renderer.material;
 		elapsed = 0;
-		frame = 0;
 		playing = true;
 		SetFrame(0);
 	}
@@ -33,21 +31,16 @@ public class MidatorAnimatedSprite : MonoBehaviour {
 		// A slow frame skips ahead, so the animation keeps its length in time; the small margin
 		// keeps summed steps (5 x 0.02 s at 10 fps) from falling just short of a frame.
 		int f = Mathf.FloorToInt(elapsed * framesPerSecond + 0.001f);
-		if (f >= columns * rows || framesPerSecond <= 0) {
-			// The last frame has had its time (or there is no rate to play at): hide.
+		if (f >= columns * rows) {
+			// The last frame has had its time: hide.
 			playing = false;
 			gameObject.SetActive(false);
-			return;
-		}
-		if (f != frame) {
-			frame = f;
-			SetFrame(frame);
+		} else {
+			SetFrame(f);
 		}
 	}
 
 	void SetFrame(int f) {
-		// An empty sheet has no cell to show (Update hides it at once), nor has a bare renderer.
-		if (columns <= 0 || rows <= 0 || mat == null) return;
 		int col = f % columns;
 		int row = f / columns;
 		// Row 0 is the top of the sheet, while texture v runs bottom to top; e.g. 4x4, frame 5

@@ -32,12 +32,9 @@ namespace UnityEngine
 		// Clears the scene, levels, assets, prefs, input and time, as a fresh start of the game.
 		public static void Reset()
 		{
-			foreach (GameObject go in scene.ToArray()) Kill(go);
-			scene.Clear();
+			ClearScene();
 			levels.Clear();
 			resources.Clear();
-			timedDestroys.Clear();
-			loads.Clear();
 			pendingLevel = null;
 			inFrame = false;
 			now = 0f;
@@ -70,14 +67,20 @@ namespace UnityEngine
 		// get Awake on the next frame.
 		public static void LoadLevel(string name)
 		{
-			foreach (GameObject go in scene.ToArray()) Kill(go);
-			scene.Clear();
-			timedDestroys.Clear();
-			loads.Clear();
+			ClearScene();
 			levelName = name;
 			levelStartTime = now;
 			Action builder;
 			if (levels.TryGetValue(name, out builder)) builder();
+		}
+
+		// The scene's objects go, with their pending destroys and loads.
+		static void ClearScene()
+		{
+			foreach (GameObject go in scene.ToArray()) Kill(go);
+			scene.Clear();
+			timedDestroys.Clear();
+			loads.Clear();
 		}
 
 		// Keeps a built tree out of the scene as an asset (a prefab): not found, no messages.

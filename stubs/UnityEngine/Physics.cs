@@ -134,24 +134,19 @@ namespace UnityEngine
 		static bool Enter(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float t)
 		{
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mins = { min.x, min.y, min.z }, maxs = { max.x, max.y, max.z };
-			for (int i = 0; i < 3; i++)
-			{
-				if (Math.Abs(ds[i]) < 1e-9f)
-				{
-					if (os[i] < mins[i] || os[i] > maxs[i])
-					{
-						t = 0;
-						return false;
-					}
-					continue;
-				}
-				float t1 = (mins[i] - os[i]) / ds[i], t2 = (maxs[i] - os[i]) / ds[i];
-				tmin = Math.Max(tmin, Math.Min(t1, t2));
-				tmax = Math.Min(tmax, Math.Max(t1, t2));
-			}
+			bool through = Slab(o.x, d.x, min.x, max.x, ref tmin, ref tmax) && Slab(o.y, d.y, min.y, max.y, ref tmin, ref tmax) && Slab(o.z, d.z, min.z, max.z, ref tmin, ref tmax);
 			t = tmin;
-			return tmin <= tmax && tmin > 0f;
+			return through && tmin <= tmax && tmin > 0f;
+		}
+
+		// Narrows the ray's span to the part between the box's faces on one axis.
+		static bool Slab(float o, float d, float min, float max, ref float tmin, ref float tmax)
+		{
+			if (Math.Abs(d) < 1e-9f) return o >= min && o <= max;
+			float t1 = (min - o) / d, t2 = (max - o) / d;
+			tmin = Math.Max(tmin, Math.Min(t1, t2));
+			tmax = Math.Min(tmax, Math.Max(t1, t2));
+			return true;
 		}
 	}
 }

@@ -216,6 +216,9 @@ public static class Scenes
 		GameObject brake = Obj("brake_button", game.transform);
 		Add<UIButton>(brake);
 		Add<BrakeButton>(brake);
+		GameObject rule = Obj("rule_area", game.transform);
+		Add<UIButton>(rule);
+		Add<RuleArea>(rule);
 		Add<GearButton>(Obj("gear_up_button", game.transform)).GearDelta = 1;
 		Add<GearButton>(Obj("gear_down_button", game.transform)).GearDelta = -1;
 		Add<CamSwitchButton>(Obj("cam_button", game.transform));
@@ -298,7 +301,7 @@ public static class Scenes
 
 	static void Assets()
 	{
-		Engine.AddResource("Granta", Car("Granta", true));
+		foreach (string n in CarNames) Engine.AddResource(n, Car(n, true));
 		GameObject brabus = Car("Brabus", true);
 		Obj("brabus", brabus.transform);
 		Engine.MakeAsset(brabus);

@@ -727,9 +727,9 @@ public class AxisCarController : CarController
 		for (int i=0; i< hw.RacerCar.Length; i++)
 		{
 			enemy[i] = hw.RacerCar[i];
-			enemyDamage[i] = (MidatorCarDamage)hw.RacerCar[i].GetComponent(typeof(MidatorCarDamage));
 			// The car's own slot is replaced with the player car, so an AI never targets itself.
 			if (enemy[i] == gameObject) enemy[i] = hw.car;
+			enemyDamage[i] = (MidatorCarDamage)enemy[i].GetComponent(typeof(MidatorCarDamage));
 		}	
 		if(hw.InitObjects.Length>0)
 		{

@@ -161,7 +161,7 @@ public class Highway : MonoBehaviour {
             case MessageLabelMode.lbFlyIn:
                 // Starts the message off-screen to the right at lrp, which is two thirds of the
                 // screen width. For a 1920 px screen that is 1280.
-                msgTr.localPosition = new Vector3(lrp, msgTr.position.x, 0.0f);
+                msgTr.localPosition = new Vector3(lrp, msgTr.localPosition.y, 0.0f);
                 MessageLabelChangeModeTime = Time.timeSinceLevelLoad;
                 LabelMessage.gameObject.SetActive(true);
                 break;
@@ -543,6 +543,11 @@ public class Highway : MonoBehaviour {
 
         bb.ac = ax;
         bb.loaded = true;
+
+        RuleArea ra = (RuleArea)GameObject.Find("rule_area").GetComponent(typeof(RuleArea));
+        ra.ac = ax;
+        ra.carBody = car.rigidbody;
+        ra.loaded = true;
 
         axl = (Axles)car.GetComponent(typeof(Axles));
 

@@ -273,8 +273,8 @@ public class MidatorCarDamage : MonoBehaviour
 							// local vertex.
 							verts[j] += Quaternion.Inverse(transform.rotation) * moveVal;
 							
-							// Example: power 0.05 gives a vDmg of about 128.
-							vDmg = (byte)Mathf.RoundToInt(10*power*255);
+							// Example: power 0.05 gives a vDmg of about 128; from 0.1 up it is 255.
+							vDmg = (byte)Mathf.RoundToInt(Mathf.Min(10*power*255, 255));
 							// Integrity only ever drops, so a weaker later hit can't lighten a
 							// dent.
 							if (255-vDmg < vertIntegrity[j]) vertIntegrity[j] = (byte)(255-vDmg);
@@ -333,7 +333,7 @@ public class MidatorCarDamage : MonoBehaviour
 				float dval;
 				float minimalValue = 1000f;
 				int v = 0;
-				Vector3 V3 = bp.gameObject.transform.position;
+				Vector3 V3 = meshfilters[0].transform.InverseTransformPoint(bp.gameObject.transform.position);
 				Vector3[] verts = meshfilters[0].mesh.vertices;
 				Color32[] colors = meshfilters[0].mesh.colors32;
 				

@@ -17,8 +17,9 @@ public class MidatorCarPhysic : MonoBehaviour {
 	public float acceleration = 4.0f;
 	// m/s² at full brake.
 	public float brake = 10.0f;
-	// Degrees of turn per metre travelled at full steer, so 20 m/s turns 40 degrees a second.
-	public float turnRate = 2.0f;
+	// Degrees of turn per metre travelled at full steer. MidatorTrafficCar steers by small values
+	// (curAngle/200), so 20 m/s at steer 0.05 turns 20 degrees a second.
+	public float turnRate = 20.0f;
 
 	void FixedUpdate () {
 		float dt = Time.fixedDeltaTime;

@@ -60,6 +60,34 @@ public class TrafficTests
 	}
 
 	[Fact]
+	public void TrafficCarFollowsTheLanesThroughBends()
+	{
+		Host.Fresh();
+		Engine.LoadLevel("highway1");
+		Host.Get<Highway>("highway").VehicleExample = new GameObject[0];
+		// Each Nav of Road0 turns 10 degrees more than the last.
+		Transform road = GameObject.Find("Road0").transform;
+		Vector3 at = road.position;
+		for (int i = 1; i < 5; i++)
+		{
+			at += Quaternion.Euler(0, i * 10, 0) * Vector3.forward * 100;
+			road.Find("Nav" + i).position = at;
+		}
+		Engine.Step();
+		MidatorRoad r = road.GetComponent<MidatorRoad>();
+		// The first car drives the back lane from Nav4, passes each lane point and is removed at Nav0's.
+		GameObject car = GameObject.Find("TrafficCar(Clone)");
+		int next = 3;
+		Assert.True(Engine.StepUntil(() =>
+		{
+			if (!car) return true;
+			if (Vector3.SqrMagnitude(car.transform.position - r.ENavs[next].lanes[1].position) < 6) next--;
+			return false;
+		}, 3000));
+		Assert.Equal(-1, next);
+	}
+
+	[Fact]
 	public void IncreasedTrafficSpawnsEveryIntervalUpToTheCap()
 	{
 		Host.Fresh();

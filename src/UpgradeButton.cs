@@ -45,6 +45,8 @@ using UnityEngine;
 		void OnClick(){
 		// Clicks toggle the upgrade: install when absent, uninstall when present.
 		if (canInstall) {
+			// Acts on the saved state, which a part of the same kind may have changed.
+			CheckInstalled ();
 			if (!installed) {
 				Upgradable u = 
 					(Upgradable)(GameObject.Find ("Upgradable")).GetComponent (typeof(Upgradable));
@@ -58,6 +60,9 @@ using UnityEngine;
 				u.UnistallUpgrade (GameObject.Find (upgrade_caption));
 				CheckInstalled ();
 			}
+			// Installing may take out another button's part, so every button shows its saved state.
+			foreach (GameObject ub in ((Highway)GameObject.Find ("highway").GetComponent (typeof(Highway))).upgButtons)
+				((UpgradeButton)ub.GetComponent (typeof(UpgradeButton))).CheckInstalled ();
 		}
 		}
 

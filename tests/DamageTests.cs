@@ -33,12 +33,15 @@ public class DamageTests
 		Host.Fresh();
 		Highway hw = RaceTests.Race();
 		GameObject car = hw.car;
+		// Off the origin, so the body's own space is not the world's; the front light comes back with the mesh.
+		car.transform.position = new Vector3(0, 0, -40);
+		Part(car, "FrontLight1").RestoreByMeshCondition = true;
 		Mesh mesh = car.transform.Find("Body").GetComponent<MeshFilter>().mesh;
 		Vector3[] before = mesh.vertices;
 		Hit(car, new Vector3(0, 0.5f, 2.6f), hw.RacerCar[0].GetComponent<Collider>(), 10);
 		// Vertex 17 is (0, 0.7, 2.2) at the front, vertex 9 is (0, -0.7, -2.2) at the back.
 		Assert.NotEqual(before[17], mesh.vertices[17]);
-		Assert.True(mesh.colors32[17].r < 255);
+		Assert.Equal(0, mesh.colors32[17].r);
 		Assert.Equal(before[9], mesh.vertices[9]);
 		Assert.Equal(255, mesh.colors32[9].r);
 		float engine = Part(car, "EnginePos").condition, gearbox = Part(car, "GearboxPos").condition;
@@ -51,9 +54,12 @@ public class DamageTests
 		Assert.Null(car.transform.Find("Hood"));
 		Assert.NotNull(GameObject.Find("Hood").rigidbody);
 		Assert.NotNull(GameObject.Find("Debris(Clone)"));
+		car.GetComponent<MidatorCarDamage>().RestoreMesh(0.2f);
+		Assert.False(Part(car, "FrontLight1").gameObject.activeSelf);
 		car.GetComponent<MidatorCarDamage>().RestoreMesh(1);
 		Assert.Equal(before, mesh.vertices);
 		Assert.Equal(255, mesh.colors32[17].r);
+		Assert.True(Part(car, "FrontLight1").gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -91,6 +91,14 @@ public class LevelTests
 		Assert.Equal(shift, d.shiftTime, 5);
 		Assert.Equal(ratio * 1.25f, d.finalDriveRatio, 5);
 		Assert.Equal(0, ObscuredPrefs.GetInt("Granta_shifter"));
+		Assert.Equal("", Text(shifter, "LabelAlready").text);
+		Assert.Equal("installed", Text(shortgear, "LabelAlready").text);
+		// The shifter's button acts on the saved state: the shifter goes back in the short gear's place.
+		Host.Click(shifter);
+		Assert.Equal(shift / 5, d.shiftTime, 5);
+		Assert.Equal(ratio, d.finalDriveRatio, 5);
+		Assert.Equal("installed", Text(shifter, "LabelAlready").text);
+		Assert.Equal("", Text(shortgear, "LabelAlready").text);
 		Host.Click(tacho);
 		Assert.NotNull(GameObject.Find("TachoDial"));
 		Host.Click(turbo);
@@ -99,7 +107,7 @@ public class LevelTests
 		Assert.False(car.GetComponent<SoundController>().hasTurbo);
 
 		d = Race().car.GetComponent<Drivetrain>();
-		Assert.Equal(ratio * 1.25f, d.finalDriveRatio, 5);
+		Assert.Equal(shift / 5, d.shiftTime, 5);
 		Assert.Equal(power, d.maxPower, 3);
 		Assert.NotNull(GameObject.Find("TachoDial"));
 	}

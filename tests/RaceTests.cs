@@ -59,17 +59,21 @@ public class RaceTests
 	[Fact]
 	public void ACarMissingFromTheRivalListRacesTheFirstModelsAndUnsetPrefsGiveDefaults()
 	{
-		Host.Fresh();
-		ObscuredPrefs.SetString("PlayerCar", "Brabus");
-		ObscuredPrefs.SetString("Lang", "de");
-		Highway hw = Race();
-		Assert.Equal("Brabus", hw.car.name);
-		Assert.Equal(new[] { "Granta", "Sedan" }, System.Array.ConvertAll(hw.RacerCar, c => c.name));
-		Assert.Equal(1100f, hw.car.rigidbody.mass);
-		Assert.Equal("0", hw.LabelMoney.text);
-		Assert.Equal(1, hw.lang);
-		Assert.True(hw.car.GetComponent<AxisCarController>().useHyro);
-		Assert.Null(GameObject.Find("MirrorCamera(Clone)"));
+		// The bonus Brabus, and the Classic that the garage offers from the start.
+		foreach (string name in new[] { "Brabus", "Classic" })
+		{
+			Host.Fresh();
+			ObscuredPrefs.SetString("PlayerCar", name);
+			ObscuredPrefs.SetString("Lang", "de");
+			Highway hw = Race();
+			Assert.Equal(name, hw.car.name);
+			Assert.Equal(new[] { "Granta", "Sedan" }, System.Array.ConvertAll(hw.RacerCar, c => c.name));
+			Assert.Equal(1100f, hw.car.rigidbody.mass);
+			Assert.Equal("0", hw.LabelMoney.text);
+			Assert.Equal(1, hw.lang);
+			Assert.True(hw.car.GetComponent<AxisCarController>().useHyro);
+			Assert.Null(GameObject.Find("MirrorCamera(Clone)"));
+		}
 	}
 
 	[Fact]
@@ -124,6 +128,21 @@ public class RaceTests
 			Assert.Equal(gyro, hw.car.transform.position.x > 1);
 			Assert.Equal(gyro, hw.car.transform.forward.x > 0.1f);
 		}
+	}
+
+	[Fact]
+	public void ATouchDraggedRightOnTheSteeringAreaTurnsTheCarRight()
+	{
+		Host.Fresh();
+		ObscuredPrefs.SetBool("UseGyro", false);
+		Highway hw = Race();
+		Press("accel_button", true);
+		Press("rule_area", true);
+		Input.touches = new[] { new Touch { position = new Vector2(700, 300) } };
+		Engine.Step();
+		Input.touches = new[] { new Touch { position = new Vector2(950, 300) } };
+		Engine.Step(100);
+		Assert.True(hw.car.transform.forward.x > 0.1f);
 	}
 
 	[Fact]
@@ -208,10 +227,12 @@ public class RaceTests
 	[Fact]
 	public void RivalsTargetOnlyIntactCars()
 	{
-		// The Sedan has the player on its left and the Coupe on its right; it turns to the intact one.
+		// The Sedan has the player on its left and the Coupe on its right; it turns to the intact one,
+		// even where its weight for the player is the higher (seed 0).
 		for (int wrecked = 0; wrecked < 2; wrecked++)
 		{
 			Host.Fresh();
+			Random.InitState(0);
 			Highway hw = Race();
 			hw.car.transform.position = new Vector3(-15, 0, 50);
 			GameObject wreck = wrecked == 0 ? hw.car : hw.RacerCar[1];
@@ -252,9 +273,10 @@ public class RaceTests
 		Highway hw = Race();
 		Transform big = hw.LabelMessage.transform;
 		UILabel mini = hw.LabelMiniMessage;
+		big.localPosition = new Vector3(0, 100, 0);
 		hw.ShowInfoMessage("HELLO", "hi", false);
 		Assert.True(big.gameObject.activeSelf && mini.gameObject.activeSelf);
-		Assert.Equal(1280f, big.localPosition.x);
+		Assert.Equal(new Vector3(1280, 100, 0), big.localPosition);
 		Engine.Step(10);
 		Assert.InRange(big.localPosition.x, 900f, 970f);
 		Assert.InRange(mini.color.a, 0.55f, 0.65f);

@@ -255,15 +255,15 @@ public class AxisCarController : CarController
 	
 	/// <summary>
 	/// A fly starts only from a settled view. A request made during a fly is dropped, because the
-	/// flag is cleared either way.
+	/// flag is cleared either way, and the fly goes on from where it is.
 	/// </summary>
 	public void SwitchView()
 	{
-		SwitchViewTime = Time.timeSinceLevelLoad;
 		NeedSwitchView = false;
 		switch ( mode )
 		{
 		case  CameraMode.InsideCar:
+			SwitchViewTime = Time.timeSinceLevelLoad;
 			mode = CameraMode.FlyOutside;
 			// Outside meshes show for the whole fly in both directions. CameraControl swaps to the
 			// interior meshes only when a fly into the car ends.
@@ -271,6 +271,7 @@ public class AxisCarController : CarController
 			SetMeshes(false,true);
 			break;		
 		case  CameraMode.Outside:
+			SwitchViewTime = Time.timeSinceLevelLoad;
 			SetMeshes(true,false);
 			SetMeshes(false,true);
 			mode = CameraMode.FlyInside;

@@ -39,10 +39,10 @@ public class Camera3person : MonoBehaviour
         float camAngle = Camera.main.fieldOfView / 2f;
         float camAspect = Camera.main.aspect;
         // Half the near-plane height; e.g. a 60° FOV and 0.3 near plane give 0.173, times 16:9
-        // aspect is 0.308, halved to 0.154.
+        // aspect is the half-width 0.308.
         float nPlaneH = Mathf.Tan(camAngle * Mathf.Deg2Rad) * (Camera.main.nearClipPlane);
         float nPlaneW= nPlaneH * camAspect;
-        halfWidth = nPlaneW / 2f;
+        halfWidth = nPlaneW;
     }
     // Use this for initialization
     void Start() {

@@ -403,8 +403,8 @@ public class Highway : MonoBehaviour {
         sfogEndDistance = RenderSettings.fogEndDistance;
         sfog = RenderSettings.fog;
 
-        // Only WaterSpace1..WaterSpace10 are searched. The count is only correct for consecutive
-        // names, since the fill loop below takes 1..water_count.
+        // Only WaterSpace1..WaterSpace10 are searched. The fill loop below takes every match in
+        // turn, so the numbers may have gaps.
         for (int i = 0; i < 10; i++)
         {
             if (GameObject.Find("WaterSpace" + (i + 1).ToString()) != null)
@@ -416,9 +416,11 @@ public class Highway : MonoBehaviour {
         if (water_count > 0)
         {
             waterSpace = new WaterBounds[water_count];
-            for (int i = 0; i < water_count; i++)
+            int n = 0;
+            for (int i = 0; i < 10; i++)
             {
-                waterSpace[i] = (WaterBounds)GameObject.Find("WaterSpace" + (i + 1).ToString()).GetComponent(typeof(WaterBounds));
+                if (GameObject.Find("WaterSpace" + (i + 1).ToString()) != null)
+                    waterSpace[n++] = (WaterBounds)GameObject.Find("WaterSpace" + (i + 1).ToString()).GetComponent(typeof(WaterBounds));
             }
         }
         CameraTransform = GameObject.Find("Cam").transform;
@@ -878,7 +880,11 @@ public class Highway : MonoBehaviour {
             if (this.CountedMoney >= this.StarsMoney[ST])
             {
                 this.CountedMoney -= this.StarsMoney[ST];
-                this.KassSound.Play();
+                // An exit before the tally panel opened has no till sound yet.
+                if (this.KassSound)
+                {
+                    this.KassSound.Play();
+                }
                 this.stars = ST;
                 ObscuredPrefs.SetInt("stars", this.stars);
                 this.ShowStars();
@@ -1068,7 +1074,7 @@ public class Highway : MonoBehaviour {
     {
         // Lifts the car one unit above the nav point and resets its rotation to identity.
         PlayerTransform.position = this.FindRestorePosition(PlayerTransform.position) + Vector3.up;
-        PlayerTransform.rotation = new Quaternion();
+        PlayerTransform.rotation = Quaternion.identity;
     }
 
     public void TranslateBreakMessage(string brk_message, string mini_massage)

@@ -26,7 +26,7 @@ public class MidatorCarDamage : MonoBehaviour
 	private float myMass = 1000.0f;
 	
 	private byte vDmg;
-	private byte[] vertIntegrity;
+	private byte[][] vertIntegrity;
 	
 	//Forces to break
 	public float EngineBreakForce = 200; //влобняк
@@ -59,7 +59,7 @@ public class MidatorCarDamage : MonoBehaviour
 	
 	//restore functions
 	public bool save_mesh = false;
-	private Vector3[] sverts;
+	private Vector3[][] sverts;
 	private Color32 WhiteOpaque;
 	
 	//------------------
@@ -133,18 +133,20 @@ public class MidatorCarDamage : MonoBehaviour
 			meshfilters = GetComponentsInChildren<MeshFilter> ();	
 
 		sqrDemRange = demolutionRange * demolutionRange;
+		// One integrity array per mesh, each the size of its own mesh.
+		vertIntegrity = new byte[meshfilters.Length][];
 
 		for (int i = 0; i < meshfilters.Length;i++) 
 		{
 			//init verts and colors
 			Vector3[] verts = meshfilters[i].mesh.vertices;
 			Color32[] colors = new Color32[verts.Length];
-			vertIntegrity = new byte[verts.Length];
+			vertIntegrity[i] = new byte[verts.Length];
 			
 			for(int j=0;j<verts.Length;j++)
 			{
 				colors[j] = new Color32((byte)255,(byte)255,(byte)255,(byte)255);
-				vertIntegrity[j] = (byte)255;
+				vertIntegrity[i][j] = (byte)255;
 			}
 			// Colours start white. Damage darkens them and RestoreMesh lerps them back toward
 			// white.
@@ -163,7 +165,7 @@ public class MidatorCarDamage : MonoBehaviour
 			//отодвинули цикл foreach
 			for (int i=0;i<collision.contacts.Length;i++)
 			{
-				Vector3 hitDir = transform.position - collision.contacts[0].point;
+				Vector3 hitDir = transform.position - collision.contacts[i].point;
 				float force =  relVel.magnitude*Vector3.Dot(collision.contacts[i].normal, hitDir.normalized);
 				if (collision.contacts[i].otherCollider.gameObject.rigidbody)
 				{
@@ -181,12 +183,12 @@ public class MidatorCarDamage : MonoBehaviour
 				//mesh colision
 				OnMeshForce(collision.contacts[i].point, Mathf.Clamp01(force/maxCollisionStrength), MassK, relVel/30);
 				
-				// These checks end the whole collision, not just this contact, after its dent is
-				// applied.
-				if (collision.contacts[i].thisCollider.name.Contains("Wheel")) return;//цветы и мусор
-				if (collision.contacts[i].otherCollider.name.Contains("Wheel")) return;
-				if (collision.contacts[i].otherCollider.name.Length < 1) return; //цветы обратно
-				if (collision.contacts[i].otherCollider.tag == "PowerUp") return; // нет поиттил
+				// These checks end the contact loop, not just this contact, after its dent is
+				// applied; money from earlier contacts is still paid below.
+				if (collision.contacts[i].thisCollider.name.Contains("Wheel")) break;//цветы и мусор
+				if (collision.contacts[i].otherCollider.name.Contains("Wheel")) break;
+				if (collision.contacts[i].otherCollider.name.Length < 1) break; //цветы обратно
+				if (collision.contacts[i].otherCollider.tag == "PowerUp") break; // нет поиттил
 
 				//part for increasing money			
 				AddMoney = false;
@@ -277,9 +279,9 @@ public class MidatorCarDamage : MonoBehaviour
 							vDmg = (byte)Mathf.RoundToInt(Mathf.Min(10*power*255, 255));
 							// Integrity only ever drops, so a weaker later hit can't lighten a
 							// dent.
-							if (255-vDmg < vertIntegrity[j]) vertIntegrity[j] = (byte)(255-vDmg);
+							if (255-vDmg < vertIntegrity[i][j]) vertIntegrity[i][j] = (byte)(255-vDmg);
 							
-							colors[j] = new Color32(vertIntegrity[j],vertIntegrity[j],vertIntegrity[j],(byte)255);
+							colors[j] = new Color32(vertIntegrity[i][j],vertIntegrity[i][j],vertIntegrity[i][j],(byte)255);
 						}
 					}		
 					meshfilters[i].mesh.vertices = verts;
@@ -315,8 +317,9 @@ public class MidatorCarDamage : MonoBehaviour
 			Color32[] colors = meshfilters[i].mesh.colors32;
 			for (int j = 0;j<verts.Length;j++)
 			{
-				// restore_condition 1 snaps back to the saved shape and white. 0.5 goes halfway.
-				verts[j] = Vector3.Lerp(verts[j],sverts[j],restore_condition);
+				// restore_condition 1 snaps back to the saved shape and white. 0.5 goes halfway. Only
+				// meshes saved by save_mesh get their shape back; the colours always come back.
+				if ((sverts != null)&&(i < sverts.Length)) verts[j] = Vector3.Lerp(verts[j],sverts[i][j],restore_condition);
 				colors[j] = Color32.Lerp(colors[j],WhiteOpaque,restore_condition);
 			}
 			meshfilters[i].mesh.vertices = verts;
@@ -363,11 +366,15 @@ public class MidatorCarDamage : MonoBehaviour
 
 	private void SaveVerts()
 	{
-		// Snapshot of the undamaged shape. Needs save_mesh and a non-empty optionalMeshList.
-		sverts = new Vector3[optionalMeshList[0].mesh.vertices.Length];
-		for(int i=0;i<optionalMeshList[0].mesh.vertices.Length;i++)
+		// Snapshot of the undamaged shape of each mesh in optionalMeshList. Needs save_mesh.
+		sverts = new Vector3[optionalMeshList.Length][];
+		for(int k=0;k<optionalMeshList.Length;k++)
 		{
-			sverts[i] = new Vector3(optionalMeshList[0].mesh.vertices[i].x,optionalMeshList[0].mesh.vertices[i].y,optionalMeshList[0].mesh.vertices[i].z);
+			sverts[k] = new Vector3[optionalMeshList[k].mesh.vertices.Length];
+			for(int i=0;i<optionalMeshList[k].mesh.vertices.Length;i++)
+			{
+				sverts[k][i] = new Vector3(optionalMeshList[k].mesh.vertices[i].x,optionalMeshList[k].mesh.vertices[i].y,optionalMeshList[k].mesh.vertices[i].z);
+			}
 		}
 	}
 }

@@ -22,8 +22,8 @@ public class MidatorWaterBody : MonoBehaviour {
 		hw=(GameObject.Find("highway").GetComponent(typeof(Highway)) as Highway);
 		rb=gameObject.rigidbody;
 		tr=transform;
-		// Only WaterSpace1 to WaterSpace10 are counted, and the count counts every match, so names
-		// need no gaps for the second loop to find them all.
+		// Only WaterSpace1 to WaterSpace10 are counted, and the second loop takes every match in
+		// turn, so the numbers may have gaps.
 		for(int i=0;i<10;i++){
 			if(GameObject.Find("WaterSpace"+(i+1))){
 				water_count++;
@@ -31,8 +31,9 @@ public class MidatorWaterBody : MonoBehaviour {
 		}
 		if(water_count>0){
 			waterSpace=new WaterBounds[water_count];
-			for(int i=0;i<water_count;i++){
-				waterSpace[i]=GameObject.Find("WaterSpace"+(i+1)).GetComponent(typeof(WaterBounds)) as WaterBounds;
+			int n=0;
+			for(int i=0;i<10;i++){
+				if(GameObject.Find("WaterSpace"+(i+1)))waterSpace[n++]=GameObject.Find("WaterSpace"+(i+1)).GetComponent(typeof(WaterBounds)) as WaterBounds;
 			}
 		}
 	}

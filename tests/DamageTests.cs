@@ -5,13 +5,15 @@ using Xunit;
 public class DamageTests
 {
 	// Delivers a collision to the car as the engine would: one contact at a point given in the
-	// car's space, pushing toward the car's centre, so its force is speed / 50 (full at 50).
-	internal static void Hit(GameObject car, Vector3 local, Collider other, float speed)
+	// car's space, pushing toward the car's centre, so its force is speed / 50 (full at 50); then
+	// touches at the same point as a second contact.
+	internal static void Hit(GameObject car, Vector3 local, Collider other, float speed, Collider then = null)
 	{
 		Vector3 p = car.transform.TransformPoint(local);
 		Vector3 n = (car.transform.position - p).normalized;
 		Collision c = new Collision();
 		c.contacts = new[] { new ContactPoint { point = p, normal = n, thisCollider = car.GetComponent<Collider>(), otherCollider = other } };
+		if (then != null) c.contacts = new[] { c.contacts[0], new ContactPoint { point = p, normal = n, thisCollider = car.GetComponent<Collider>(), otherCollider = then } };
 		c.relativeVelocity = n * speed;
 		Engine.Send(car, "OnCollisionEnter", c);
 	}
@@ -31,8 +33,19 @@ public class DamageTests
 	public void ACollisionDentsAndDarkensTheBodyAndDamagesThePartsNearItMost()
 	{
 		Host.Fresh();
+		// A second, smaller mesh in front of the windscreen keeps its own integrity and saved shape.
+		GameObject prefab = (GameObject)Resources.Load("Granta");
+		GameObject cabin = new GameObject("Cabin");
+		cabin.transform.SetParent(prefab.transform);
+		Mesh small = new Mesh();
+		small.vertices = new[] { new Vector3(0, 0.7f, 2), new Vector3(0, 1.2f, 1.2f) };
+		cabin.AddComponent<MeshFilter>().sharedMesh = small;
+		Engine.MakeAsset(cabin);
+		MidatorCarDamage pd = prefab.GetComponent<MidatorCarDamage>();
+		pd.optionalMeshList = new[] { pd.optionalMeshList[0], cabin.GetComponent<MeshFilter>() };
 		Highway hw = RaceTests.Race();
 		GameObject car = hw.car;
+		Mesh cab = car.transform.Find("Cabin").GetComponent<MeshFilter>().mesh;
 		// Off the origin, so the body's own space is not the world's; the front light comes back with the mesh.
 		car.transform.position = new Vector3(0, 0, -40);
 		Part(car, "FrontLight1").RestoreByMeshCondition = true;
@@ -44,6 +57,7 @@ public class DamageTests
 		Assert.Equal(0, mesh.colors32[17].r);
 		Assert.Equal(before[9], mesh.vertices[9]);
 		Assert.Equal(255, mesh.colors32[9].r);
+		Assert.NotEqual(small.vertices[0], cab.vertices[0]);
 		float engine = Part(car, "EnginePos").condition, gearbox = Part(car, "GearboxPos").condition;
 		Assert.True(engine < gearbox && gearbox < 1, engine + " " + gearbox);
 		Assert.Equal(0.5f + engine / 2, car.GetComponent<Drivetrain>().conditionEngine, 0.001f);
@@ -58,6 +72,7 @@ public class DamageTests
 		Assert.False(Part(car, "FrontLight1").gameObject.activeSelf);
 		car.GetComponent<MidatorCarDamage>().RestoreMesh(1);
 		Assert.Equal(before, mesh.vertices);
+		Assert.Equal(small.vertices, cab.vertices);
 		Assert.Equal(255, mesh.colors32[17].r);
 		Assert.True(Part(car, "FrontLight1").gameObject.activeSelf);
 	}
@@ -90,6 +105,8 @@ public class DamageTests
 		ObscuredPrefs.SetString("Lang", "EN");
 		Highway hw = RaceTests.Race();
 		GameObject traffic = GameObject.Find("TrafficCar(Clone)");
+		// Beside the player, where dents are made.
+		traffic.transform.position = hw.car.transform.position + new Vector3(4, 0, 0);
 		Collider player = hw.car.GetComponent<Collider>();
 		Vector3 front = new Vector3(0, 0, 2);
 		Hit(traffic, front, player, 50);
@@ -97,10 +114,16 @@ public class DamageTests
 		Hit(traffic, front, player, 15);
 		Hit(traffic, front, Wall(), 50);
 		Assert.Equal(0, hw.money);
-		Hit(traffic, front, player, 50);
+		// A wheel touching too ends the collision, but the bounty is still paid.
+		Hit(traffic, front, player, 50, Host.Make("Wheel", typeof(BoxCollider)).GetComponent<Collider>());
 		Assert.Equal(500, hw.money);
 		Assert.Equal("Bonus:500", hw.LabelMiniMessage.text);
 		Assert.Equal("500", hw.LabelMoney.text);
+		// Without a saved shape (save_mesh off) the colours still come back.
+		Mesh body = traffic.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(0, body.colors32[17].r);
+		traffic.GetComponent<MidatorCarDamage>().RestoreMesh(1);
+		Assert.Equal(255, body.colors32[17].r);
 	}
 
 	[Fact]
@@ -133,6 +156,18 @@ public class DamageTests
 		Assert.Equal("inline_star", Host.Get<UISprite>("sprStar2").spriteName);
 		Assert.Equal("outline_star", Host.Get<UISprite>("sprStar3").spriteName);
 		Assert.Equal(Vector3.zero, hw.RacerCar[0].rigidbody.velocity);
+	}
+
+	[Fact]
+	public void ExitMidRaceBuysTheStarsTheMoneyAffordsAndLoadsTheGarage()
+	{
+		Host.Fresh();
+		ObscuredPrefs.SetInt("money", 30000);
+		RaceTests.Race().PressExit();
+		Assert.Equal(1, ObscuredPrefs.GetInt("stars"));
+		Assert.Equal(20000, ObscuredPrefs.GetInt("money"));
+		Engine.Step();
+		Assert.Equal("garage", Application.loadedLevelName);
 	}
 
 	[Fact]

@@ -368,13 +368,10 @@ public class MidatorCarDamage : MonoBehaviour
 	{
 		// Snapshot of the undamaged shape of each mesh in optionalMeshList. Needs save_mesh.
 		sverts = new Vector3[optionalMeshList.Length][];
+		// vertices hands back a copy, so it can be kept as it is.
 		for(int k=0;k<optionalMeshList.Length;k++)
 		{
-			sverts[k] = new Vector3[optionalMeshList[k].mesh.vertices.Length];
-			for(int i=0;i<optionalMeshList[k].mesh.vertices.Length;i++)
-			{
-				sverts[k][i] = new Vector3(optionalMeshList[k].mesh.vertices[i].x,optionalMeshList[k].mesh.vertices[i].y,optionalMeshList[k].mesh.vertices[i].z);
-			}
+			sverts[k] = optionalMeshList[k].mesh.vertices;
 		}
 	}
 }

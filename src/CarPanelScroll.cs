@@ -11,7 +11,7 @@ public class CarPanelScroll : MonoBehaviour {
 
 	void OnClick() {
 		Debug.Log("click");
-		float x = (float) CarPanel.transform.localPosition.x;
+		float x = CarPanel.transform.localPosition.x;
 		x += deltaX;
 		// Keeps the panel inside minX..maxX, e.g. 90 + 20 with maxX 100 gives 100.
 		if (x<minX) x = minX;

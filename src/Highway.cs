@@ -1087,22 +1087,22 @@ public class Highway : MonoBehaviour {
     /// </summary>
     private void SetupUpgrades()
     {        
-        float wl = Mathf.Pow(1.1f, (float)this.CarWeightLevel);
+        float wl = Mathf.Pow(1.1f, this.CarWeightLevel);
         this.car.rigidbody.mass *= wl;
 
-        float engl = Mathf.Pow(1.1f, (float)this.CarEngineLevel);
+        float engl = Mathf.Pow(1.1f, this.CarEngineLevel);
         Drivetrain cDt = (Drivetrain)car.GetComponent(typeof(Drivetrain));
         cDt.maxPower *= engl;
         cDt.maxTorque *= engl;
         cDt.clutch.maxTorque *= engl;
 
-        float sp = Mathf.Pow(1.1f, (float)this.CarSuspensionLevel);
+        float sp = Mathf.Pow(1.1f, this.CarSuspensionLevel);
         Axles cAxl = (Axles)car.GetComponent(typeof(Axles));
 
         cAxl.frontAxle.suspensionRate *= sp;
         cAxl.rearAxle.suspensionRate *= sp;
 
-        float sd = Mathf.Pow(1.1f, (float)this.CarShieldLevel);
+        float sd = Mathf.Pow(1.1f, this.CarShieldLevel);
 
         MidatorCarDamage dmg = (MidatorCarDamage)car.GetComponent(typeof(MidatorCarDamage));
 

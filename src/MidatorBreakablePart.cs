@@ -165,7 +165,7 @@ public class MidatorBreakablePart : MonoBehaviour
 			}
 			// Pays for the condition lost in this hit: PartAwardMoney 1000 going from 0.6 to 0.4
 			// pays 200.
-			if (addMoney) MoneyAdded = PartAwardMoney*(StartHitCondition-condition)/1f;
+			if (addMoney) MoneyAdded = PartAwardMoney*(StartHitCondition-condition);
 		}
 		return MoneyAdded;
 

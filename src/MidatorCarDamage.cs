@@ -117,7 +117,7 @@ public class MidatorCarDamage : MonoBehaviour
 		}
 
 		
-		WhiteOpaque = new Color32((byte)255,(byte)255,(byte)255,(byte)255);
+		WhiteOpaque = new Color32(255,255,255,255);
 		myMass = gameObject.rigidbody.mass;
 		
 		if (save_mesh) SaveVerts();
@@ -145,8 +145,8 @@ public class MidatorCarDamage : MonoBehaviour
 			
 			for(int j=0;j<verts.Length;j++)
 			{
-				colors[j] = new Color32((byte)255,(byte)255,(byte)255,(byte)255);
-				vertIntegrity[i][j] = (byte)255;
+				colors[j] = new Color32(255,255,255,255);
+				vertIntegrity[i][j] = 255;
 			}
 			// Colours start white. Damage darkens them and RestoreMesh lerps them back toward
 			// white.
@@ -234,7 +234,7 @@ public class MidatorCarDamage : MonoBehaviour
 	public void OnMeshForce(Vector4 originPosAndForce)
 	{
 		// w carries the force. The MassK left from the last collision is reused.
-		OnMeshForce ((Vector3)originPosAndForce, originPosAndForce.w, MassK, Vector3.zero);
+		OnMeshForce (originPosAndForce, originPosAndForce.w, MassK, Vector3.zero);
 	}
 	
 	public void OnMeshForce(Vector3 originPos, float force, float MassK, Vector3 relVel)
@@ -281,7 +281,7 @@ public class MidatorCarDamage : MonoBehaviour
 							// dent.
 							if (255-vDmg < vertIntegrity[i][j]) vertIntegrity[i][j] = (byte)(255-vDmg);
 							
-							colors[j] = new Color32(vertIntegrity[i][j],vertIntegrity[i][j],vertIntegrity[i][j],(byte)255);
+							colors[j] = new Color32(vertIntegrity[i][j],vertIntegrity[i][j],vertIntegrity[i][j],255);
 						}
 					}		
 					meshfilters[i].mesh.vertices = verts;

@@ -41,8 +41,7 @@ public class Camera3person : MonoBehaviour
         // Half the near-plane height; e.g. a 60° FOV and 0.3 near plane give 0.173, times 16:9
         // aspect is the half-width 0.308.
         float nPlaneH = Mathf.Tan(camAngle * Mathf.Deg2Rad) * (Camera.main.nearClipPlane);
-        float nPlaneW= nPlaneH * camAspect;
-        halfWidth = nPlaneW;
+        halfWidth = nPlaneH * camAspect;
     }
     // Use this for initialization
     void Start() {

@@ -588,11 +588,10 @@ public class Highway : MonoBehaviour {
             RacerCar[initidx].transform.rotation = GameObject.Find("CarStartPos"+(initidx+1).ToString()).transform.rotation;
             AxisCarController raCarCon = (AxisCarController)RacerCar[initidx].GetComponent(typeof(AxisCarController));
             raCarCon.Init();
-            MidatorCarDamage raCarCont = (MidatorCarDamage)RacerCar[initidx].GetComponent(typeof(MidatorCarDamage));
             // RacerCarDamage is index-aligned with RacerCar; UpdateRacersCarsStats counts wrecks
             // through it.
             RacerCarDamage[initidx] = (MidatorCarDamage)RacerCar[initidx].GetComponent(typeof(MidatorCarDamage));
-            raCarCont.Init();
+            RacerCarDamage[initidx].Init();
         }
         for (int initidx = 0; initidx < RacerCar.Length; initidx++)
         {                        

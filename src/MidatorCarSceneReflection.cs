@@ -12,7 +12,6 @@ public class MidatorCarSceneReflection : MonoBehaviour
 		 Cubemap cub = Resources.Load("Reflections/" + cubemap) as Cubemap;
 
 		if (!cub) Debug.Log("Cubemap not loaded!");
-		int QualityEngineState = PlayerPrefs.GetInt("CarsQuality", 2);
 		
 		foreach(Material mtrl in ReflectionMatrls)
 		{

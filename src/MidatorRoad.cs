@@ -47,11 +47,10 @@ public class MidatorRoad : MonoBehaviour {
         {
             Navs[i] = this.transform.FindChild("Nav" + i.ToString());
             if (i == 0) en1 = (MidatorNav)Navs[i].gameObject.GetComponent(typeof(MidatorNav));
-            MidatorNav TempENav = (MidatorNav)Navs[i].gameObject.GetComponent(typeof(MidatorNav));
             ENavs[i] = (MidatorNav)Navs[i].gameObject.GetComponent(typeof(MidatorNav));
             // The lane count always comes from Nav0, so every Nav gets the same number of lanes.
             lanesCount = Navs[0].childCount;
-            TempENav.lanes = new Transform[lanesCount];
+            ENavs[i].lanes = new Transform[lanesCount];
 
             //Fill the Nav0 element
             if (i == 0)
@@ -67,7 +66,7 @@ public class MidatorRoad : MonoBehaviour {
                 //Fill the road Nav[0] lanes array
                 for (int j = 0; j < lanesCount; j++)
                 {
-                    TempENav.lanes[j] = Navs[i].transform.GetChild(j);
+                    ENavs[i].lanes[j] = Navs[i].transform.GetChild(j);
                     if (this.transform.FindChild("Nav0").FindChild("LaneBack1"))
                         TwoWayRoad = true;
                 }
@@ -84,7 +83,7 @@ public class MidatorRoad : MonoBehaviour {
                     GameObject lane = new GameObject(en1.lanes[j].gameObject.name);
                     lane.transform.parent = Navs[i];
                     lane.transform.localPosition = en1.lanes[j].transform.localPosition;
-                    TempENav.lanes[j] = Navs[i].GetChild(j);
+                    ENavs[i].lanes[j] = Navs[i].GetChild(j);
                 }
             }
         }
@@ -175,8 +174,7 @@ public class MidatorRoad : MonoBehaviour {
         }
         else
         {
-            Quaternion lookat_rot = new Quaternion();
-            lookat_rot = Navs[vnav].rotation;
+            Quaternion lookat_rot = Navs[vnav].rotation;
             // A backward car faces the previous Nav, so vnav must be at least 1.
             lookat_rot.SetLookRotation(Navs[vnav - 1].position - Navs[vnav].position);
             car.rotation = lookat_rot;
@@ -222,8 +220,7 @@ public class MidatorRoad : MonoBehaviour {
             }
             else
             {
-                Quaternion lookat_rot = new Quaternion();
-                lookat_rot = Navs[rndNav].rotation;
+                Quaternion lookat_rot = Navs[rndNav].rotation;
                 lookat_rot.SetLookRotation(Navs[rndNav - 1].position - Navs[rndNav].position);
                 car.rotation = lookat_rot;
                 c.StartNav = rndNav;
@@ -269,8 +266,7 @@ public class MidatorRoad : MonoBehaviour {
             }
             else
             {
-                Quaternion lookat_rot = new Quaternion();
-                lookat_rot = Navs[ENavs.Length - 1].rotation;
+                Quaternion lookat_rot = Navs[ENavs.Length - 1].rotation;
                 lookat_rot.SetLookRotation(Navs[ENavs.Length - 2].position - Navs[ENavs.Length - 1].position);
                 car.rotation = lookat_rot;
                 c.StartNav = ENavs.Length - 1;
@@ -294,14 +290,12 @@ public class MidatorRoad : MonoBehaviour {
 
     int newVehNumber()
     {
-        int v = Random.Range(0, vehicle_sample.Length);
-        return v;
+        return Random.Range(0, vehicle_sample.Length);
     }
 
     int newRandomLaneNumber()
     {
-        int v = Random.Range(0, lanesCount);
-        return v;
+        return Random.Range(0, lanesCount);
     }
 
     /// <summary>

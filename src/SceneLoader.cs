@@ -17,8 +17,8 @@ public class SceneLoader : MonoBehaviour {
 	void Start () {
 		lang = ObscuredPrefs.GetString("Lang","DEF");
 		
-		bool t_b = ObscuredPrefs.GetBool("SuperGraphic",false);
-		lblLowGraphic.gameObject.SetActive(!t_b);
+		bool superGraphic = ObscuredPrefs.GetBool("SuperGraphic",false);
+		lblLowGraphic.gameObject.SetActive(!superGraphic);
 		// "DEF" means no language is saved yet, so the system language decides: Russian gives RU,
 		// anything else EN.
 		if (lang == "DEF") {

@@ -655,9 +655,7 @@ ShowCarSpec();
 
 
 bool LevelIsOpened(int LevelNumber){
-	bool LevelOpened = true;
-
-	return LevelOpened;
+	return true;
 }
 
 
@@ -669,8 +667,8 @@ bool LevelIsOpened(int LevelNumber){
 /// its name.
 /// </summary>
 bool CarIsOpened(int carNumber){
-	bool CarOpened=false;int wasted_time = 0;
-wasted_time = ObscuredPrefs.GetInt(CarName[carNumber] + "_wasted_time", 0);
+	bool CarOpened=false;
+int wasted_time = ObscuredPrefs.GetInt(CarName[carNumber] + "_wasted_time", 0);
 if ((carNumber==0) || (carNumber==14)){CarOpened=true;}
 if (wasted_time>0){CarOpened=true;}
 return CarOpened;

@@ -150,8 +150,7 @@ public class Upgradable : MonoBehaviour {
 	}
 
 	public bool IsInstalled(string upgradeName){
-		int in1 = ObscuredPrefs.GetInt(car_name + "_" + upgradeName, 0);
-		return (in1 == 1);
+		return ObscuredPrefs.GetInt(car_name + "_" + upgradeName, 0) == 1;
 	}
 
 	 void InstallUpgradeReal(GameObject obj){

@@ -7,8 +7,6 @@ public class people : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		Animator ua;
-
 	
 	}
 	

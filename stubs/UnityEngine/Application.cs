@@ -79,22 +79,6 @@ namespace UnityEngine
 		}
 	}
 
-	public static class PlayerPrefs
-	{
-		internal static readonly Dictionary<string, int> values = new Dictionary<string, int>();
-
-		public static int GetInt(string key, int defaultValue)
-		{
-			int v;
-			return values.TryGetValue(key, out v) ? v : defaultValue;
-		}
-
-		public static void SetInt(string key, int value)
-		{
-			values[key] = value;
-		}
-	}
-
 	public static class Debug
 	{
 		public static void Log(object message)

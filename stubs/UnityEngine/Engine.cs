@@ -42,7 +42,6 @@ namespace UnityEngine
 			levelName = "";
 			FrameCount = 0;
 			QuitRequested = false;
-			PlayerPrefs.values.Clear();
 			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.values.Clear();
 			HeyzapAds.Started = false;
 			HZInterstitialAd.Shows = 0;

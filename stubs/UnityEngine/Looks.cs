@@ -293,10 +293,6 @@ namespace UnityEngine
 		public bool emit = true;
 	}
 
-	public class Animator : Behaviour
-	{
-	}
-
 	public class AudioSource : Behaviour
 	{
 		public bool isPlaying { get; private set; }

@@ -82,7 +82,7 @@ public class AxisCarController : CarController
 	[HideInInspector]
 	public bool breakMessageTranslated;
 	
-	float CarStackTime;
+	float CarStuckTime;
 	float veloMagnitude;
 	bool CanControl = true;
 	
@@ -484,13 +484,13 @@ public class AxisCarController : CarController
 	{
 		if (( Mathf.Abs(desireAccelerate) > 0.1f ) && ( veloMagnitude < 0.2f ))
 		{
-			CarStackTime += Time.deltaTime;
+			CarStuckTime += Time.deltaTime;
 		}
 		if ( veloMagnitude > 7 )
 		{
-			CarStackTime = 0;
+			CarStuckTime = 0;
 		}
-		if ( CarStackTime > 1.0f ) return true;
+		if ( CarStuckTime > 1.0f ) return true;
 		return false;
 	}
 	
@@ -633,7 +633,7 @@ public class AxisCarController : CarController
 		}
 		
 		// This resets the stuck timer so the new task does not inherit the old stall time.
-		CarStackTime = 0;
+		CarStuckTime = 0;
 		globalTaskStatus = 0;
 		globalTask = aNewTask;
 	}

@@ -58,9 +58,9 @@ public class Highway : MonoBehaviour {
 	private AxisCarController ax;
 	private Axles axl;
 	public bool PlayerCarIsLoaded = false;
-	private Gradient ci;
-	private GradientColorKey[] cic;
-	private GradientAlphaKey[] cia;
+	private Gradient gradient;
+	private GradientColorKey[] colorKeys;
+	private GradientAlphaKey[] alphaKeys;
     public Color DefaultWaterColor = new Color(0.0f, 0.6f, 0.8f);
 	private int cc_cur_wheel_index = 0;
 	private float cc_wheel_min_condition = 1f;
@@ -256,7 +256,7 @@ public class Highway : MonoBehaviour {
     public bool RaceEndShowed = false;
     public CameraMode cameraMode = CameraMode.cmRaceBegin;
     public float RaceCompleteTime = 0.0f;
-    private int w;
+    private int wrecked;
     public float UpdateStatsLastTime=0.0f;
 
     WaterBounds[] waterSpace;
@@ -324,19 +324,19 @@ public class Highway : MonoBehaviour {
 
     private void UpdateRacersCarsStats()
     {
-        w = 0;
+        wrecked = 0;
         for(int pl=0;pl<RacerCarDamage.Length;pl++)
         {
             // A rival counts as wrecked once its engine or gearbox condition reaches exactly 0.
             if (((RacerCarDamage[pl].bp_engine.condition == 0) || (RacerCarDamage[pl].bp_gearbox.condition == 0)))
             {
-                w += 1;
+                wrecked += 1;
             }
         }
 
         // Rivals re-pick targets only when the wreck count changes, while the scene AI cars in
         // InitObjects re-pick on every check.
-        if (wasted != w)
+        if (wasted != wrecked)
         {
             foreach (GameObject rc in RacerCar)
             {
@@ -350,7 +350,7 @@ public class Highway : MonoBehaviour {
             i.SelectTarget();
         }
 
-        wasted = w;
+        wasted = wrecked;
     }
 
     public void ChangeMode(HMenuMode newMode)
@@ -434,28 +434,28 @@ public class Highway : MonoBehaviour {
 
         // Maps a part's condition in 0..1 to an icon colour: black at 0, red just above it,
         // through orange and yellow to green at full condition.
-        ci = new Gradient();
-        cic = new GradientColorKey[5];
-        cia = new GradientAlphaKey[2];
+        gradient = new Gradient();
+        colorKeys = new GradientColorKey[5];
+        alphaKeys = new GradientAlphaKey[2];
 
-        cic[0].color = Color.black;
-        cic[0].time = 0.0f;
-        cic[1].color = Color.red;
-        cic[1].time = 0.03f;
-        cic[2].color = new Color32(0xff, 0x99, 00, 01);
-        cic[2].time = 0.23f;
-        cic[3].color = Color.yellow;
-        cic[3].time = 0.5f;
-        cic[4].color = Color.green;
-        cic[4].time = 1.0f;
+        colorKeys[0].color = Color.black;
+        colorKeys[0].time = 0.0f;
+        colorKeys[1].color = Color.red;
+        colorKeys[1].time = 0.03f;
+        colorKeys[2].color = new Color32(0xff, 0x99, 00, 01);
+        colorKeys[2].time = 0.23f;
+        colorKeys[3].color = Color.yellow;
+        colorKeys[3].time = 0.5f;
+        colorKeys[4].color = Color.green;
+        colorKeys[4].time = 1.0f;
 
-        cia[0].alpha = 1.0f;
-        cia[0].time = 0.0f;
+        alphaKeys[0].alpha = 1.0f;
+        alphaKeys[0].time = 0.0f;
 
-        cia[1].alpha = 1.0f;
-        cia[1].time = 1.0f;
+        alphaKeys[1].alpha = 1.0f;
+        alphaKeys[1].time = 1.0f;
 
-        ci.SetKeys(cic, cia);
+        gradient.SetKeys(colorKeys, alphaKeys);
 
         start_z = GameObject.Find("CarStartPos").transform.position.z;
 
@@ -872,19 +872,19 @@ public class Highway : MonoBehaviour {
     private void ProcessCountedMoney()
     {
         int old_stars = this.stars;
-        int ST;
+        int star;
 
-        for (ST = (old_stars + 1); ST < 6; ST++)
+        for (star = (old_stars + 1); star < 6; star++)
         {
-            if (this.CountedMoney >= this.StarsMoney[ST])
+            if (this.CountedMoney >= this.StarsMoney[star])
             {
-                this.CountedMoney -= this.StarsMoney[ST];
+                this.CountedMoney -= this.StarsMoney[star];
                 // An exit before the tally panel opened has no till sound yet.
                 if (this.KassSound)
                 {
                     this.KassSound.Play();
                 }
-                this.stars = ST;
+                this.stars = star;
                 ObscuredPrefs.SetInt("stars", this.stars);
                 this.ShowStars();
             }
@@ -1028,10 +1028,10 @@ public class Highway : MonoBehaviour {
 
     private void UpdateCarIconsColors()
     {
-        this.IconEngine.color = ci.Evaluate(CarEngine.condition);
-        this.IconWheels.color = ci.Evaluate(this.wheel_min_condition);
-        this.IconSuspension.color = ci.Evaluate(this.susp_min_condition);
-        this.IconGearbox.color = ci.Evaluate(CarGearbox.condition);
+        this.IconEngine.color = gradient.Evaluate(CarEngine.condition);
+        this.IconWheels.color = gradient.Evaluate(this.wheel_min_condition);
+        this.IconSuspension.color = gradient.Evaluate(this.susp_min_condition);
+        this.IconGearbox.color = gradient.Evaluate(CarGearbox.condition);
     }
 
     /// <summary>
@@ -1076,9 +1076,9 @@ public class Highway : MonoBehaviour {
         PlayerTransform.rotation = Quaternion.identity;
     }
 
-    public void TranslateBreakMessage(string brk_message, string mini_massage)
+    public void TranslateBreakMessage(string brk_message, string mini_message)
     {
-        this.ShowInfoMessage(brk_message, mini_massage, true);
+        this.ShowInfoMessage(brk_message, mini_message, true);
     }
 
     /// <summary>

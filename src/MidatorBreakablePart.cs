@@ -83,11 +83,11 @@ public class MidatorBreakablePart : MonoBehaviour
 			// Drops the 10-character "Suspension" prefix, so "Suspension2" looks up
 			// "Wheels/Wheel2" under the car root.
 			string wheel_number = gameObject.name.Remove(0,10);
-			GameObject whname = gameObject.transform.root.Find("Wheels/Wheel"+wheel_number).gameObject;
-			if (whname)
+			GameObject wheelObject = gameObject.transform.root.Find("Wheels/Wheel"+wheel_number).gameObject;
+			if (wheelObject)
 			{
 				SpecialSuspensionEffect = true;
-				wl = (Wheel)whname.GetComponent(typeof(Wheel));
+				wl = (Wheel)wheelObject.GetComponent(typeof(Wheel));
 			}
 		}
 		
@@ -136,7 +136,7 @@ public class MidatorBreakablePart : MonoBehaviour
 		{
 			if (ClearHitForce > ResidualForce)
 			{
-				BrakeMe ( addMoney);
+				BreakMe ( addMoney);
 				ResidualForce = 0;
 			}
 			else
@@ -254,7 +254,7 @@ public class MidatorBreakablePart : MonoBehaviour
 	/// <summary>
 	/// Runs once per part. Only RestoreMesh clears broken again.
 	/// </summary>
-	private void BrakeMe ( bool AddMoney)
+	private void BreakMe ( bool AddMoney)
 	{
 		//не ломаемся несколько раз
 		if (broken) return;

@@ -259,8 +259,8 @@ public class MidatorCarDamage : MonoBehaviour
 						Vector3 vert = (Vector3.Scale(verts[j],transform.localScale));
 						Vector3 vector = meshfilters[i].transform.position + (meshfilters[i].transform.rotation * vert) - originPos;
 						
-						Vector3 dirRos = transform.position - (meshfilters[i].transform.position + (meshfilters[i].transform.rotation * vert)); //направление от машины к исследуемой вершине.
-						dirRos.y = 0;
+						Vector3 toCentre = transform.position - (meshfilters[i].transform.position + (meshfilters[i].transform.rotation * vert)); //направление от исследуемой вершины к центру машины.
+						toCentre.y = 0;
 						if (vector.sqrMagnitude < sqrDemRange)
 						{
 							// Falloff is by squared distance: at half demolutionRange, power is
@@ -269,7 +269,7 @@ public class MidatorCarDamage : MonoBehaviour
 							float power = force * (1 - lerpValue) * maxMoveDelta;
 							// impactDirManipulator blends the push from away-from-hit-point (0)
 							// toward the car's horizontal centre (1).
-							Vector3 moveVal = (relVel + Vector3.Slerp(vector, dirRos, impactDirManipulator)).normalized * power;
+							Vector3 moveVal = (relVel + Vector3.Slerp(vector, toCentre, impactDirManipulator)).normalized * power;
 							
 							// The world offset is rotated into car space before it is added to the
 							// local vertex.
@@ -335,8 +335,8 @@ public class MidatorCarDamage : MonoBehaviour
 				// добавленная работающая система определения нормального положения внутри объекта (для кузова)
 				float dval;
 				float minimalValue = 1000f;
-				int v = 0;
-				Vector3 V3 = meshfilters[0].transform.InverseTransformPoint(bp.gameObject.transform.position);
+				int nearest = 0;
+				Vector3 partPos = meshfilters[0].transform.InverseTransformPoint(bp.gameObject.transform.position);
 				Vector3[] verts = meshfilters[0].mesh.vertices;
 				Color32[] colors = meshfilters[0].mesh.colors32;
 				
@@ -344,17 +344,17 @@ public class MidatorCarDamage : MonoBehaviour
 				for(int j = 0; j < verts.Length; j+=1)
 				{
 					// Nearest vertex by summed per-axis distance. Only distances under 1000 count.
-					dval = Mathf.Abs(V3.x-verts[j].x)+Mathf.Abs(V3.y-verts[j].y)+Mathf.Abs(V3.z-verts[j].z);
+					dval = Mathf.Abs(partPos.x-verts[j].x)+Mathf.Abs(partPos.y-verts[j].y)+Mathf.Abs(partPos.z-verts[j].z);
 					if (dval < minimalValue)
 					{
 						minimalValue = dval;
-						v = j;
+						nearest = j;
 					}
 				}
 				
 				
 				// The part comes back only once its nearest vertex is nearly white again.
-				if (colors[v].r > 220)
+				if (colors[nearest].r > 220)
 				{
 					bp.gameObject.SetActive(true);
 					bp.condition = 1.0f;

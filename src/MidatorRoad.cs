@@ -138,7 +138,7 @@ public class MidatorRoad : MonoBehaviour {
         {
             // This is not squared: it is |dx| + |dz|. For example, dx 300 and dz 200 give 500,
             // which falls inside the default 400..800 band.
-            dst = SqrMagnitudeXZ(Navs[i].position, hw.PlayerTransform.position);
+            dst = DistanceXZ(Navs[i].position, hw.PlayerTransform.position);
             if (dst > MinDistance && dst < MaxDistance)
             {
                 nav = i;
@@ -299,9 +299,9 @@ public class MidatorRoad : MonoBehaviour {
     }
 
     /// <summary>
-    /// Despite the name, this returns the XZ sum of absolute differences.
+    /// The XZ sum of absolute differences, not a squared length.
     /// </summary>
-    float SqrMagnitudeXZ(Vector3 v1, Vector3 v2)
+    float DistanceXZ(Vector3 v1, Vector3 v2)
     {
         return Mathf.Abs(v1.x - v2.x)+Mathf.Abs(v1.z - v2.z);
     }

@@ -46,7 +46,7 @@ public class MidatorTrafficCar : MonoBehaviour {
 	void Update () {
 		// This sums the absolute X and Z differences, so MaxDistance is compared to that sum, not
 		// a squared length.
-		if(SqrMagnitudeXZ(tr.position, hw.PlayerTransform.position)>road.MaxDistance){
+		if(DistanceXZ(tr.position, hw.PlayerTransform.position)>road.MaxDistance){
 			// The road's vehicle count is lowered before Destroy, so the road sees the slot free
 			// on the next spawn check.
 			road.vehicles--;
@@ -157,7 +157,7 @@ public class MidatorTrafficCar : MonoBehaviour {
 		}
 	}
 	
-	float SqrMagnitudeXZ(Vector3 v1, Vector3 v2){
+	float DistanceXZ(Vector3 v1, Vector3 v2){
 		return Mathf.Abs(v1.x-v2.x)+Mathf.Abs(v1.z-v2.z);
 	}
 	

@@ -50,8 +50,8 @@ public class PowerUp : MonoBehaviour {
 		cd.Hit(fp,1.0f,1.0f,false);
 		cd.gameObject.rigidbody.AddExplosionForce(200000.0f,fp,100.0f);
 		}
-		MidatorAnimatedSprite ff = (MidatorAnimatedSprite)explosion_sprite.GetComponent(typeof(MidatorAnimatedSprite));
-		ff.StartAnimation();
+		MidatorAnimatedSprite sprite = (MidatorAnimatedSprite)explosion_sprite.GetComponent(typeof(MidatorAnimatedSprite));
+		sprite.StartAnimation();
 	}
 	
 	

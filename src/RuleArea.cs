@@ -16,9 +16,9 @@ public 	AxisCarController ac;
 	float mag;
 	float minmag;
 	float c_x;
-	float c_x_np;
+	float startX;
 	float sens;
-	Touch ct;
+	Touch closestTouch;
 	float sw;
 	bool SettedTP;
 	
@@ -41,23 +41,23 @@ public 	AxisCarController ac;
 			if (btn.state == UIButtonColor.State.Pressed) {
 				minmag = 60000.0f;
 				foreach (Touch f in Input.touches) {				
-					Vector3 nw1 = transform.worldToLocalMatrix.MultiplyPoint3x4(cam.ScreenToWorldPoint(f.position));
-					mag = nw1.magnitude;
+					Vector3 localTouch = transform.worldToLocalMatrix.MultiplyPoint3x4(cam.ScreenToWorldPoint(f.position));
+					mag = localTouch.magnitude;
 					if (mag < minmag) {
-						ct = f;
+						closestTouch = f;
 						minmag = mag;
 					}
 				}
 				// The first pressed step stores the starting x; later steps steer by the offset
 				// from it.
 				if (!SettedTP) {
-					c_x_np = ct.position.x;
+					startX = closestTouch.position.x;
 					SettedTP = true;
 				} else {
 					// With sw = 800 each pixel counts 5, so a 100 px drag at speed 15 gives
 					// 100*5/20 = 25. Higher speed gives less steering, and the result is clamped
 					// to ±1.5.
-					dpos = (ct.position.x-c_x_np)*(4000.0f/sw)/(Mathf.Abs(carBody.velocity.magnitude)+5.0f);
+					dpos = (closestTouch.position.x-startX)*(4000.0f/sw)/(Mathf.Abs(carBody.velocity.magnitude)+5.0f);
 					ac.si = ac.si + 0.03f*Time.deltaTime*dpos*sens;
 					if (ac.si <-1.5f) ac.si = -1.5f;
 					if (ac.si >1.5f) ac.si = 1.5f;

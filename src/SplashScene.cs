@@ -65,20 +65,20 @@ public class SplashScene : MonoBehaviour {
         {
 
             case 1:
-                SetSrpiteBrightness(Time.timeSinceLevelLoad / time1);
+                SetSpriteBrightness(Time.timeSinceLevelLoad / time1);
                 break;
             case 2:
-                SetSrpiteBrightness(1);
+                SetSpriteBrightness(1);
                 break;
             case 3:
-                SetSrpiteBrightness((time3 + time2 + time1 - Time.timeSinceLevelLoad) / time3);
+                SetSpriteBrightness((time3 + time2 + time1 - Time.timeSinceLevelLoad) / time3);
                 break;
         }
     
 	
 	}
 
-    void SetSrpiteBrightness(float br)
+    void SetSpriteBrightness(float br)
     {
         logo.color = new Color(br, br, br);
     }

@@ -82,9 +82,9 @@ public UILabel lblMoney;
 /// Colour scale for the opened-cars percentage: black at 0, red at 3%, orange at 23%, yellow at
 /// 50%, green at 100%.
 /// </summary>
-Gradient ci;
-GradientColorKey[] cic;
-GradientAlphaKey[] cia;
+Gradient gradient;
+GradientColorKey[] colorKeys;
+GradientAlphaKey[] alphaKeys;
 
 
 private int CarEngineLevel;
@@ -115,7 +115,7 @@ bool musicOff=true;
 public struct CarParams{
 public int mass;
 public int power;
-public bool akpp;
+public bool automatic;
 public int speed;
 }
 
@@ -147,26 +147,26 @@ stars = ObscuredPrefs.GetInt("stars",0);
 
 // Must run before LoadCar, because ShowCarSpec reads carParams.
 InitCarParams();
-ci = new Gradient();
- cic = new GradientColorKey[5];
- cia = new GradientAlphaKey[2];
-cic[0].color = Color.black;
-cic[0].time = 0.0F;
-cic[1].color = Color.red;
-cic[1].time = 0.03F;
-cic[2].color = new Color32(255,153,0,1);
-cic[2].time = 0.23F;
-cic[3].color = Color.yellow;
-cic[3].time = 0.5F; 
-cic[4].color = Color.green;
-cic[4].time = 1F;
+gradient = new Gradient();
+ colorKeys = new GradientColorKey[5];
+ alphaKeys = new GradientAlphaKey[2];
+colorKeys[0].color = Color.black;
+colorKeys[0].time = 0.0F;
+colorKeys[1].color = Color.red;
+colorKeys[1].time = 0.03F;
+colorKeys[2].color = new Color32(255,153,0,1);
+colorKeys[2].time = 0.23F;
+colorKeys[3].color = Color.yellow;
+colorKeys[3].time = 0.5F; 
+colorKeys[4].color = Color.green;
+colorKeys[4].time = 1F;
 
 
-cia[0].alpha = 1.0F;
-cia[0].time = 0.0F;
-cia[1].alpha = 1.0F;
-cia[1].time = 1.0F;
-ci.SetKeys(cic, cia);
+alphaKeys[0].alpha = 1.0F;
+alphaKeys[0].time = 0.0F;
+alphaKeys[1].alpha = 1.0F;
+alphaKeys[1].time = 1.0F;
+gradient.SetKeys(colorKeys, alphaKeys);
 
 
 // "DEF" matches neither "RU" nor "EN", so every text check falls back to English until a language
@@ -215,11 +215,11 @@ GameObject.Find("Music").SetActive(musicOff==false);
 
 
 
-		var g = camPos.position.y;
+		var camHeight = camPos.position.y;
 		// Pitch is applied only while the camera anchor is inside the -1.3..2 height band in the
 		// direction being moved. This keeps orbiting from driving it further out.
-		if ((dy<0) && (g<2)){CamPivot.Rotate(-7*dy*Time.deltaTime,0,0,Space.Self);}
-	    if ((dy>0) && (g>-1.3f)){CamPivot.Rotate(-7*dy*Time.deltaTime,0,0,Space.Self);}
+		if ((dy<0) && (camHeight<2)){CamPivot.Rotate(-7*dy*Time.deltaTime,0,0,Space.Self);}
+	    if ((dy>0) && (camHeight>-1.3f)){CamPivot.Rotate(-7*dy*Time.deltaTime,0,0,Space.Self);}
 
 		SetCamPos();
 
@@ -772,7 +772,7 @@ ShowBars();
 void CalculateAvialableCars(){
 float proc = CarsAvialable()/15.0f;
 lbCarOpenedText.text = Mathf.RoundToInt(proc*100).ToString() + "%";
-lbCarOpenedText.color = ci.Evaluate(proc);
+lbCarOpenedText.color = gradient.Evaluate(proc);
 }
 
 
@@ -793,22 +793,22 @@ weightBar.fillAmount = CarWeightLevel*0.25f;
 
 void InitCarParams(){
 carParams = new CarParams[15];
-carParams[0].mass=1100; carParams[0].power=100;  carParams[0].akpp = false; carParams[0].speed=180;
-carParams[1].mass=1600; carParams[1].power=130;  carParams[1].akpp = false; carParams[1].speed=170;
-carParams[2].mass=700; carParams[2].power=160;   carParams[2].akpp = false; carParams[2].speed=250;
-carParams[3].mass=1150; carParams[3].power=115;   carParams[3].akpp = true; carParams[3].speed=170;
-carParams[4].mass=1550; carParams[4].power=380;   carParams[4].akpp = false; carParams[4].speed=280;
-carParams[5].mass=1450; carParams[5].power=320;   carParams[5].akpp = false; carParams[5].speed=260;
-carParams[6].mass=2450; carParams[6].power=500;  carParams[6].akpp = true; carParams[6].speed=320;
-carParams[7].mass=2850; carParams[7].power=550;  carParams[7].akpp = true; carParams[7].speed=220;
-carParams[8].mass=3000; carParams[8].power=450;  carParams[8].akpp = true; carParams[8].speed=200;
-carParams[9].mass=2500; carParams[9].power=140; carParams[9].akpp = false; carParams[9].speed=150;
-carParams[10].mass=2000; carParams[10].power=140; carParams[10].akpp = false; carParams[10].speed=150;
+carParams[0].mass=1100; carParams[0].power=100;  carParams[0].automatic = false; carParams[0].speed=180;
+carParams[1].mass=1600; carParams[1].power=130;  carParams[1].automatic = false; carParams[1].speed=170;
+carParams[2].mass=700; carParams[2].power=160;   carParams[2].automatic = false; carParams[2].speed=250;
+carParams[3].mass=1150; carParams[3].power=115;   carParams[3].automatic = true; carParams[3].speed=170;
+carParams[4].mass=1550; carParams[4].power=380;   carParams[4].automatic = false; carParams[4].speed=280;
+carParams[5].mass=1450; carParams[5].power=320;   carParams[5].automatic = false; carParams[5].speed=260;
+carParams[6].mass=2450; carParams[6].power=500;  carParams[6].automatic = true; carParams[6].speed=320;
+carParams[7].mass=2850; carParams[7].power=550;  carParams[7].automatic = true; carParams[7].speed=220;
+carParams[8].mass=3000; carParams[8].power=450;  carParams[8].automatic = true; carParams[8].speed=200;
+carParams[9].mass=2500; carParams[9].power=140; carParams[9].automatic = false; carParams[9].speed=150;
+carParams[10].mass=2000; carParams[10].power=140; carParams[10].automatic = false; carParams[10].speed=150;
 // A speed of 0 makes the displayed speed 0 at any engine level.
-carParams[11].mass=5000; carParams[11].power=1000; carParams[11].akpp = false; carParams[11].speed=0;
-carParams[12].mass=8000; carParams[12].power=1200; carParams[12].akpp = false; carParams[12].speed=0;
-carParams[13].mass=9000; carParams[13].power=1300; carParams[13].akpp = false; carParams[13].speed=0;
-carParams[14].mass=1050; carParams[14].power=70; carParams[14].akpp = false; carParams[14].speed=160;
+carParams[11].mass=5000; carParams[11].power=1000; carParams[11].automatic = false; carParams[11].speed=0;
+carParams[12].mass=8000; carParams[12].power=1200; carParams[12].automatic = false; carParams[12].speed=0;
+carParams[13].mass=9000; carParams[13].power=1300; carParams[13].automatic = false; carParams[13].speed=0;
+carParams[14].mass=1050; carParams[14].power=70; carParams[14].automatic = false; carParams[14].speed=160;
 }
 
 /// <summary>
@@ -820,8 +820,8 @@ void ShowCarSpec(){
 
 string WEIGHT; string DYNAMIC;string SPEED;string GEARBOX;string strKG;string strSEC;string strKMH;string strMANUAL;
 
-if (lang == "RU"){ WEIGHT = "ВЕС: "; DYNAMIC="ДИНАМИКА: ";SPEED="СКОРОСТЬ: ";GEARBOX="КОРОБКА: ";  strKG="Кг"; strSEC="Сек";strKMH="Км/ч"; if (carParams[CarNumber].akpp==false){strMANUAL="Ручная";}else{strMANUAL="Автомат";}} else{
-WEIGHT = "WEIGHT: "; DYNAMIC="DYNAMIC: ";SPEED="SPEED: ";GEARBOX="GEARBOX: ";strKG="Kg"; strSEC="Sec";strKMH="Km/h";if (carParams[CarNumber].akpp==false){strMANUAL="Manual";}else{strMANUAL="Automatic";}
+if (lang == "RU"){ WEIGHT = "ВЕС: "; DYNAMIC="ДИНАМИКА: ";SPEED="СКОРОСТЬ: ";GEARBOX="КОРОБКА: ";  strKG="Кг"; strSEC="Сек";strKMH="Км/ч"; if (carParams[CarNumber].automatic==false){strMANUAL="Ручная";}else{strMANUAL="Автомат";}} else{
+WEIGHT = "WEIGHT: "; DYNAMIC="DYNAMIC: ";SPEED="SPEED: ";GEARBOX="GEARBOX: ";strKG="Kg"; strSEC="Sec";strKMH="Km/h";if (carParams[CarNumber].automatic==false){strMANUAL="Manual";}else{strMANUAL="Automatic";}
 }
 
 float Multiplier = Mathf.Pow(1.1f, CarWeightLevel);

@@ -54,13 +54,13 @@ public class Upgradable : MonoBehaviour {
 		k = 0.3f * (powa - powa_start) / powa_start;
 		
 		if (isReal) {
-			SoundController e1 = 
+			SoundController sound = 
 			(SoundController)(transform.root).gameObject.GetComponent (typeof(SoundController));
-			e1.hi4volume = k;
+			sound.hi4volume = k;
 			
-			Drivetrain e = 
+			Drivetrain drivetrain = 
 				(Drivetrain)(transform.root).gameObject.GetComponent (typeof(Drivetrain));
-			e.LogCurve ();
+			drivetrain.LogCurve ();
 		}
 	}
 	 

@@ -56,11 +56,11 @@ public class AxisCarController : CarController
 	public Material[] lightMaterials;
 	
 	bool AIStarted = false;
-	float agression;
+	float aggression;
 	float curAngle;
 	Vector3 targetPosition;
 	Vector3 reverseStartPosition;
-	float[] AgressionToPlayer;
+	float[] AggressionToPlayer;
 	GameObject[] enemy;
 	MidatorCarDamage[] enemyDamage;
 	int target;
@@ -665,7 +665,7 @@ public class AxisCarController : CarController
 			}
 			else 
 			{
-				if ( ReverseDistanse() > 5.0f)
+				if ( ReverseDistance() > 5.0f)
 				{
 					SwitchReverseToAttack();
 				} 
@@ -674,14 +674,14 @@ public class AxisCarController : CarController
 		}
 	}
 	
-	float ReverseDistanse()
+	float ReverseDistance()
 	{
 		return (tr.position-targetPosition).magnitude;
 	}
 	
 	void SwitchReverseToAttack()
 	{
-		SetRandomAgression();
+		SetRandomAggression();
 		SelectTarget();
 		SwitchToGlobalTask(AIGlobalTask.attackTarget);
 	}
@@ -716,10 +716,10 @@ public class AxisCarController : CarController
 	{
 		Debug.Log( name+".StartAI");
 
-		AgressionToPlayer = new float[hw.RacerCar.Length+hw.InitObjects.Length];
-		for (int i=0; i< AgressionToPlayer.Length; i++)
+		AggressionToPlayer = new float[hw.RacerCar.Length+hw.InitObjects.Length];
+		for (int i=0; i< AggressionToPlayer.Length; i++)
 		{
-				AgressionToPlayer[i] = 0;
+				AggressionToPlayer[i] = 0;
 		}	
 			
 		
@@ -743,7 +743,7 @@ public class AxisCarController : CarController
 		}
 
 		
-		SetRandomAgression();
+		SetRandomAggression();
 		SelectTarget();
 		SwitchToGlobalTask(AIGlobalTask.attackTarget);
 		AIStarted = true;
@@ -751,18 +751,18 @@ public class AxisCarController : CarController
 		Debug.Log( name+".StartAI.End" );
 	}
 	
-	void SetRandomAgression()
+	void SetRandomAggression()
 	{
-		for (int i=0; i< AgressionToPlayer.Length; i++)
+		for (int i=0; i< AggressionToPlayer.Length; i++)
 		{
-			AgressionToPlayer[i] = Random.Range(0.0f,1000.0f);
+			AggressionToPlayer[i] = Random.Range(0.0f,1000.0f);
 		}
 	}
 	
 	public void SelectTarget()
 	{
 		int sel = -1;
-		int cnt = AgressionToPlayer.Length;
+		int cnt = AggressionToPlayer.Length;
 		// Weights are drawn from [0,1000). A car is eligible only if it is valid and its engine
 		// and gearbox conditions are above zero. The highest weight wins.
 		float max = 0;
@@ -776,10 +776,10 @@ public class AxisCarController : CarController
 
 		for (int i=0; i< cnt; i++)
 		{
-			if ( enemyDamage[i].valid && AgressionToPlayer[i] > max && enemyDamage[i].bp_engine.condition > 0 && enemyDamage[i].bp_gearbox.condition > 0 )
+			if ( enemyDamage[i].valid && AggressionToPlayer[i] > max && enemyDamage[i].bp_engine.condition > 0 && enemyDamage[i].bp_gearbox.condition > 0 )
 			{		
 				sel = i;
-				max = AgressionToPlayer[i];
+				max = AggressionToPlayer[i];
 			}
 		}
 		

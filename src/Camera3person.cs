@@ -48,7 +48,7 @@ public class Camera3person : MonoBehaviour
 	
 		// Every layer except 21 is hit by the sight-line casts.
 		maskNoVehicles = 1 << 21;
-		//Change mask for 3-person vieewpoint
+		//Change mask for 3-person viewpoint
 		maskNoVehicles = ~maskNoVehicles;
 
         tr = gameObject.transform;

@@ -30,7 +30,7 @@ public class MidatorTrafficCar : MonoBehaviour {
 	
 	Ray rl;
 	Ray rr;
-	bool obtacle;
+	bool obstacle;
 	float ab;
 	
 	float speed;
@@ -56,7 +56,7 @@ public class MidatorTrafficCar : MonoBehaviour {
 	
 	void FixedUpdate () {
 		if(valid){
-			CheckObtacle();
+			CheckObstacle();
 			Rule();
 		}
 	}
@@ -82,14 +82,14 @@ public class MidatorTrafficCar : MonoBehaviour {
 		valid=true;
 	}
 	
-	void CheckObtacle(){
+	void CheckObstacle(){
 		// speed is an absolute value, so it is never below zero and the speed<0 branch never runs.
 		speed=Mathf.Abs(rigidbody.velocity.z);
 		rl=new Ray(tr.position+Vector3.up-Vector3.left*0.7f,tr.forward);
 		rr=new Ray(tr.position+Vector3.up+Vector3.left*0.7f,tr.forward);
 		// Probe length grows with speed: at 10 m/s the rays reach 5+4*10 = 45 units.
-		obtacle=Physics.Raycast(rl,5+4*speed,UseLayerMask) || Physics.Raycast(rr,5+4*speed,UseLayerMask);
-		if(obtacle){
+		obstacle=Physics.Raycast(rl,5+4*speed,UseLayerMask) || Physics.Raycast(rr,5+4*speed,UseLayerMask);
+		if(obstacle){
 			if(speed>0) ecc.controlAhead=-1;
 			if(speed<0) ecc.controlAhead=1;
 		}else{

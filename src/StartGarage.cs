@@ -131,7 +131,7 @@ CarParams  [] carParams;
 /// Counts opened cars among indices 0..14. Cars 0 and 14 are always opened, so the result is at
 /// least 2.
 /// </summary>
-int CarsAvialable(){
+int CarsAvailable(){
 int nCarOpened=0;
 for (int i=0;i<15;i++){
 if (CarIsOpened(i)){nCarOpened++;}
@@ -272,7 +272,7 @@ switch (newMode){
 
             case MenuMode.Upgrades:
             SetGUIConfig (false,false,false,false,false,false,false,false,true,false,false,false,false,true);
-            CalculateAvialableCars();
+            CalculateAvailableCars();
             ShowUpgradesLevel();
             ShowMoney();
 			ShowBars();
@@ -769,8 +769,8 @@ ShowBars();
 /// <summary>
 /// Example: 3 of 15 opened gives 0.2, shown as 20%, coloured between red and orange.
 /// </summary>
-void CalculateAvialableCars(){
-float proc = CarsAvialable()/15.0f;
+void CalculateAvailableCars(){
+float proc = CarsAvailable()/15.0f;
 lbCarOpenedText.text = Mathf.RoundToInt(proc*100).ToString() + "%";
 lbCarOpenedText.color = gradient.Evaluate(proc);
 }

@@ -84,7 +84,7 @@ public class Vehicle : MonoBehaviour {
 
 		private Ray rl;
 		private Ray rr;
-		private bool obtacle;
+		private bool obstacle;
 		void FixedUpdate() {
 			speed = Mathf.Abs (rigidbody.velocity.z);
 			 
@@ -93,14 +93,14 @@ public class Vehicle : MonoBehaviour {
 			
 			// Two rays 0.8 either side of centre; look-ahead grows with speed, e.g. 20 m/s looks
 			// 65 ahead.
-			obtacle = Physics.Raycast (rl, 5 + 3  * speed) || Physics.Raycast (rr, 5 + 3 * speed);
+			obstacle = Physics.Raycast (rl, 5 + 3  * speed) || Physics.Raycast (rr, 5 + 3 * speed);
 
 
 			if (speed > max_speed) {
 					speed = speed - 5 * Time.deltaTime;
 			}
 			
-			if(obtacle){
+			if(obstacle){
 				// Hard braking at 45 m/s², never below zero.
 				if(speed > 0)speed = speed - 45 * Time.deltaTime;
 				if(speed < 0){

@@ -46,7 +46,6 @@ public class MidatorRoad : MonoBehaviour {
         for (int i = 0; i < this.transform.childCount; i++)
         {
             Navs[i] = this.transform.FindChild("Nav" + i.ToString());
-            if (i == 0) en1 = (MidatorNav)Navs[i].gameObject.GetComponent(typeof(MidatorNav));
             ENavs[i] = (MidatorNav)Navs[i].gameObject.GetComponent(typeof(MidatorNav));
             // The lane count always comes from Nav0, so every Nav gets the same number of lanes.
             lanesCount = Navs[0].childCount;
@@ -80,9 +79,9 @@ public class MidatorRoad : MonoBehaviour {
 
                     // Lanes for Nav1 and later are copies of Nav0's lane names and local
                     // positions. GetChild(j) assumes these Navs had no children of their own.
-                    GameObject lane = new GameObject(en1.lanes[j].gameObject.name);
+                    GameObject lane = new GameObject(ENavs[0].lanes[j].gameObject.name);
                     lane.transform.parent = Navs[i];
-                    lane.transform.localPosition = en1.lanes[j].transform.localPosition;
+                    lane.transform.localPosition = ENavs[0].lanes[j].transform.localPosition;
                     ENavs[i].lanes[j] = Navs[i].GetChild(j);
                 }
             }
@@ -332,7 +331,6 @@ public Transform[] vehicle_sample;
     public Transform[] Navs;
     
     int forwardlanes;
-    MidatorNav en1;
     bool TwoWayRoad = false;
     [HideInInspector]
     public MidatorNav[] ENavs;
